@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Serializable type with no fields.
+/// </summary>
+[System.Serializable]
+public class ConfigCOData {
+	
+}

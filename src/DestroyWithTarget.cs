@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class DestroyWithTarget : MonoBehaviour
+{
+    private Transform target;
+
+    private void Update()
+    {
+        // Unity's bool test also treats a destroyed target as missing.
+        if (!target)
+        {
+            Object.Destroy(base.gameObject);
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Developer-only panel. It is hidden once its controls are wired.
+/// </summary>
+public class DevOnlyCtrl : ProjBasePanelCtrl {
+    
+    InputField input;
+
+    public override void Start()
+    {
+        input = Q<InputField>("InputField");
+        input.onEndEdit.AddListener(value =>
+        {
+            // The typed text is trimmed before it is added as an item.
+            Singleton<ItemUseManager>.Instance.AddItemToPanel(value.Trim(), null);
+        });
+
+        Q<Button>("btnGotoEnd").onClick.AddPListener(() =>
+        {
+            // Jumps the message panel straight to the "(Ending)" label.
+            Singleton<PanelManager>.Instance.GetPanel<MessagePanelCtrl>(EventKind.Message)
+                .GotoPlot("(Ending)");
+        });
+        
+        Open(false);
+    }
+}

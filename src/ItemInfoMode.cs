@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// No access modifier, so this enum is internal to its assembly.
+/// </summary>
+enum ItemInfoMode
+{
+    ItemInfo, ItemInfoArray
+}

@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+using DG.Tweening;
+
+public class MessagePanelCtrl : ProjBasePanelCtrl
+{
+    [Header("每秒出几个字")]
+    public int speed = 20;
+
+    public Button btnBg;
+
+    public Text txtTitle;
+    public Text txtMsg;
+
+    private int _msgPlayingIndex;
+    private MessageCOData[] _messageCOs;
+    private Dictionary<string, int> dicStartMessageIdx = new Dictionary<string, int>();
+    private readonly string LabelStartPrefix = "Start_";
+    private readonly string LabelEnd = "End";
+    private readonly string LabelEnding = "Ending";
+    private bool _isFinished;
+    private string _isEndingOrStartLabel;
+    private DG.Tweening.Tween _tween;
+    public override void Start()
+    {
+        _messageCOs = Singleton<ConfigCache>.Instance.GetMessages();
+        UpdateLabelDic();
+        btnBg = this.FindComponent<Button>("");
+        EventUtil.AddListener(btnBg.onClick, OnClick_btnBg);
+        txtMsg = this.FindComponent<Text>("");
+    }
+
+    private void UpdateLabelDic()
+    {
+        for (int i = 0; i < _messageCOs.Length; i++)
+        {
+            var msgBoxData = _messageCOs[i].Text;
+            if (msgBoxData.StartsWith(LabelStartPrefix))
+            {
+                dicStartMessageIdx.Add(msgBoxData.Replace(LabelStartPrefix, ""), i + 1);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 添加一行对话
+    /// </summary>
+    private void OnClick_btnBg()
+    {
+        var isPlaying = _tween != null ? _tween.IsPlaying() : false;
+        if (isPlaying)
+        {
+            _tween.Pause();
+            txtMsg.text = _messageCOs[_msgPlayingIndex - 1].Text;
+            return;
+        }
+        if (_isFinished)
+        {
+            return;
+        }
+        if (_messageCOs != null && _msgPlayingIndex > _messageCOs.Length - 1)
+        {
+            _messageCOs = null;
+            return;
+        }
+        txtMsg.text = "";
+        string str = _messageCOs[_msgPlayingIndex].Text.Trim();
+        if (str == LabelEnd)
+        {
+            _isFinished = true;
+            Close(false, false);
+            if (_isEndingOrStartLabel == LabelEnding)
+            {
+                Singleton<PanelManager>.Instance.GetPanelByName(ProgressData.GetLastStage(), EventKind.Message).Close(true, false);
+                Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(EventKind.Message).Close(true, false);
+                Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(EventKind.Message).Close(true, false);
+                ProgressData.ClearProgress();
+                Singleton<PanelManager>.Instance.GetPanel<EnterPanelCtrl>(EventKind.Message).Open(true);
+            }
+            return;
+        }
+        float time = (float)str.Length / (float)speed;
+        _tween = txtMsg.DOText(str, time, false); // 每秒 speed 个字
+        _msgPlayingIndex++;
+    }
+
+    public void GotoPlot(string targetLabel)
+    {
+        GotoPlot("", targetLabel);
+    }
+
+    public void GotoPlot(string fullNamePath, string targetLabel)
+    {
+        if (!string.IsNullOrEmpty(targetLabel))
+        {
+            fullNamePath = PuzzleUtil.CleanKey(targetLabel);
+        }
+
+        if (!dicStartMessageIdx.TryGetValue(fullNamePath, out _msgPlayingIndex))
+        {
+            return;
+        }
+
+        Open(true);
+        _isFinished = false;
+        _isEndingOrStartLabel = fullNamePath;
+        OnClick_btnBg();
+    }
+}

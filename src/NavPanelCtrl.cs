@@ -1,0 +1,77 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class NavPanelCtrl : ProjBasePanelCtrl
+{
+    #region 属性
+    public Button btnGotoPre;
+    public Button btnGotoNext;
+    public Button btnGotoParent;
+    public ProjBasePanelCtrl _currPanel;
+    #endregion
+    #region 方法
+    public override void Start()
+    {
+        btnGotoPre = this.FindComponent<Button>("btnGotoPre");
+        EventUtil.AddListener(btnGotoPre.onClick, OnClick_btnGotoPre);
+        btnGotoNext = this.FindComponent<Button>("btnGotoNext");
+        EventUtil.AddListener(btnGotoNext.onClick, OnClick_btnGotoNext);
+        btnGotoParent = this.FindComponent<Button>("btnGotoParent");
+        EventUtil.AddListener(btnGotoParent.onClick, OnClick_btnGotoParent);
+    }
+    public void Attach(ProjBasePanelCtrl panel)
+    {
+        _currPanel = panel;
+        EventUtil.ActiveGameObject(gameObject);
+        if (_currPanel.PreviousPanel != null)
+        {
+            btnGotoPre.gameObject.SetActive(true);
+        }
+        if (_currPanel.Next != null)
+        {
+            btnGotoNext.gameObject.SetActive(true);
+        }
+        if (_currPanel.Parent != null)
+        {
+            btnGotoParent.gameObject.SetActive(true);
+        }
+    }
+
+    public override void Close(bool isAct = true, bool isDestroy = false)
+    {
+        EventUtil.ActiveGameObject(gameObject);
+    }
+
+    public override void DisableButtons()
+    {
+        btnGotoPre.interactable = false;
+        btnGotoNext.interactable = false;
+        btnGotoParent.interactable = false;
+    }
+    public override void EnableButtons()
+    {
+        btnGotoPre.interactable = true;
+        btnGotoNext.interactable = true;
+        btnGotoParent.interactable = true;
+    }
+
+    private void OnClick_btnGotoPre()
+    {
+        Singleton<AudioManager>.Instance.PlayAudio(Main.GlobalVars.Path_Audio_Se_Nav);
+        _currPanel.Close(true, false);
+        _currPanel.PreviousPanel.Open(true);
+    }
+    private void OnClick_btnGotoNext()
+    {
+        Singleton<AudioManager>.Instance.PlayAudio(Main.GlobalVars.Path_Audio_Se_Nav);
+        _currPanel.Close(true, false);
+        _currPanel.Next.Open(true);
+    }
+    private void OnClick_btnGotoParent()
+    {
+        Singleton<AudioManager>.Instance.PlayAudio(Main.GlobalVars.Path_Audio_Se_Nav);
+        _currPanel.Close(true, false);
+        _currPanel.Parent.Open(true);
+    }
+    #endregion
+}

@@ -1,0 +1,31 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+
+#region 音效
+public class SoundPrefs : ScriptableObject
+{
+   
+}
+#endregion
+
+#region 原创事件系统控制方式一：GameAction管理 (普通版)
+
+public class GameAction<t> : ActionBase
+{
+    public UnityAction<t> actions;
+    /// <summary>
+    /// Combining with the still-null field just yields the given action, so one instance holds one
+    /// callback.
+    /// </summary>
+    public GameAction(UnityAction<t> action) { actions = (UnityAction<t>)System.Delegate.Combine(actions, action); }
+}
+
+#endregion
+#region 原创事件系统控制方式一：GameAction管理 (升级版)
+public class ParameterlessAction : ActionBase
+{
+    public UnityAction Callbacks;
+    public ParameterlessAction(UnityAction _action) { Callbacks = (UnityAction)Delegate.Combine(Callbacks, _action); }
+}
+#endregion

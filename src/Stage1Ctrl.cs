@@ -1,0 +1,69 @@
+/// <summary>
+/// 所有 Stage 界面的基类
+/// </summary>
+public class BaseStagePanelCtrl1 : ProjBasePanelCtrl
+{
+    /// <summary>
+    /// Stage base: attaches the nav bar and records the last stage opened; on close it restores the
+    /// snapshot transforms.
+    /// </summary>
+    public override void Open(bool a = true)
+    {
+        string stageId = gameObject.name;
+        base.Open(a);
+        Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(EventKind.Message).Attach(this);
+        // Saved as the last stage only after the open succeeds.
+        ProgressData.SetLastStage(stageId);
+    }
+
+    public override void Close(bool a = true, bool b = false)
+    {
+        base.Close(a, b);
+        // Restore after base.Close so the reset happens while the stage is hidden.
+        RestoreTransforms();
+    }
+}
+
+public class Stage01Ctrl : BaseStagePanelCtrl1
+{
+}
+
+public class Stage11Ctrl : BaseStagePanelCtrl1
+{
+}
+
+public class Stage12Ctrl : BaseStagePanelCtrl1
+{
+}
+
+public class Stage13Ctrl : BaseStagePanelCtrl1
+{
+}
+
+public class Stage21Ctrl : BaseStagePanelCtrl1
+{
+}
+
+public class Stage22Ctrl : BaseStagePanelCtrl1
+{
+}
+
+public class Stage23Ctrl : BaseStagePanelCtrl1
+{
+}
+
+public class Stage31Ctrl : BaseStagePanelCtrl1
+{
+}
+
+public class Stage32Ctrl : BaseStagePanelCtrl1
+{
+}
+
+public class Stage33Ctrl : BaseStagePanelCtrl1
+{
+}
+
+public class Stage34Ctrl : BaseStagePanelCtrl1
+{
+}

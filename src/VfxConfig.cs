@@ -1,0 +1,10 @@
+/// <summary>
+/// Pairs an effect kind with its prefab and a duration.
+/// </summary>
+public class VfxConfig {
+	public ScoreEvent Kind;
+
+	public float Duration;
+
+	public UnityEngine.GameObject Prefab;
+}
