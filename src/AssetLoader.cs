@@ -18,6 +18,12 @@ public class AssetLoader : Singleton<AssetLoader>
         return UnityEngine.Object.Instantiate(Load<GameObject>(path));
     }
 
+    public GameObject LoadPrefab(string path)
+    {
+        GameObject prefab = Load<GameObject>(path);
+        return prefab ? UnityEngine.Object.Instantiate(prefab) : null;
+    }
+
     /// <summary>
     /// 异步创建一个独立游戏对象
     /// </summary>

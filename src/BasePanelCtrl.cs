@@ -187,7 +187,7 @@ public class BasePanelCtrl : MonoBehaviour {
             return;
         }
         // Fade in starts the mask fully opaque and tweens its alpha to 0 over fadeDuration.
-        EventUtil.SetColorAlphaCtrl(FadeMask, 1f);
+        EventUtil.SetAlpha(FadeMask, 1f);
         FadeMask.DOFade(0f, fadeDuration).SetEase(Ease.Linear);
     }
 
@@ -228,7 +228,7 @@ public class BasePanelCtrl : MonoBehaviour {
         if (!FadeMask) {
             return;
         }
-        EventUtil.SetColorAlphaCtrl(FadeMask, 0f);
+        EventUtil.SetAlpha(FadeMask, 0f);
         FadeMask.DOFade(1f, fadeDuration).SetEase(Ease.Linear);
     }
 

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using Main;
+using static Main;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,7 +21,7 @@ public class BasePopupPanelCtrl : ProjBasePanelCtrl
     override public void Start()
     {
         btnClose = FindComponent<Button>("btnClose");
-        EventUtil.AddListener(btnClose.onClick, BtnCloseOnClick);
+        EventUtil.SetListener(btnClose.onClick, BtnCloseOnClick);
 
         if (panelData != null)
         {
@@ -42,7 +42,7 @@ public class BasePopupPanelCtrl : ProjBasePanelCtrl
     {
         Close(false, false);
 
-        Singleton<AudioManager>.Instance.PlayAudio(GlobalVars.Path_Audio_Close, null);
+        Singleton<AudioManager>.Instance.PlaySe(GlobalVars.Path_Audio_Close, null);
     }
 
     //已显示线索的界面名
@@ -59,7 +59,7 @@ public class BasePopupPanelCtrl : ProjBasePanelCtrl
         // shows.
         ShowAndSetBtnRewardAds();
         base.Open(a);
-        Singleton<AudioManager>.Instance.PlayAudio(GlobalVars.Path_Audio_Popup, null);
+        Singleton<AudioManager>.Instance.PlaySe(GlobalVars.Path_Audio_Popup, null);
     }
 
     /// <summary>
@@ -68,7 +68,7 @@ public class BasePopupPanelCtrl : ProjBasePanelCtrl
     private void PreLoadBtnRewardAds()
     {
         string path = "Prefabs/UI/ads";
-        go_btnRewardAds = Singleton<AssetLoader>.Instance.LoadUI(path);
+        go_btnRewardAds = Singleton<AssetLoader>.Instance.LoadPrefab(path);
         if (!go_btnRewardAds)
         {
             return;
@@ -78,12 +78,12 @@ public class BasePopupPanelCtrl : ProjBasePanelCtrl
         go_btnRewardAds.transform.localScale = Vector3.one;
         // The listener passes null, so RewardAdsMgr.ResumeAfterReward takes the MarkClueShown path
         // for this button.
-        btnRewardAds = EventUtil.FindComponent<Button>(go_btnRewardAds, "btnAds");
-        EventUtil.AddListener(btnRewardAds.onClick, delegate
+        btnRewardAds = EventUtil.GetChildComponent<Button>(go_btnRewardAds, "btnAds");
+        EventUtil.SetListener(btnRewardAds.onClick, delegate
         {
             SingletonMono<RewardAdsMgr>.Instance.ShowRewardAd(null);
         });
-        txtClue = EventUtil.FindComponent<Text>(go_btnRewardAds, "txtClue");
+        txtClue = EventUtil.GetChildComponent<Text>(go_btnRewardAds, "txtClue");
     }
 
     /// <summary>

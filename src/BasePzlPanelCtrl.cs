@@ -1,4 +1,4 @@
-using Main;
+using static Main;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

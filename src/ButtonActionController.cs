@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 public class ButtonActionController : Singleton<ButtonActionController>
 {
@@ -39,7 +37,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
             Singleton<PuzzleCtrl>.Instance.OnClick(button, basePanel, puzzleBtn);
             yield break;
         }
-        Singleton<AudioManager>.Instance.lp(response.BtnSe, null);
+        Singleton<AudioManager>.Instance.PlaySe(response.BtnSe, null);
 
         // Only registers the key with count 0 in the separate counter map if absent; the returned
         // value is not used here.
@@ -568,7 +566,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
                 }
                 if (!ani.clip)
                 {
-                    ani.clip = Singleton<AssetLoader>.Instance.nt<AnimationClip>(targetValuesStrings[i].Trim());
+                    ani.clip = Singleton<AssetLoader>.Instance.Load<AnimationClip>(targetValuesStrings[i].Trim());
                 }
                 ani.Play();
                 animationList.Add(ani);
@@ -748,7 +746,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
             string spriteStrings2 = spriteStrings[i].Trim();
             PuzzleUtil.ResolveTarget(basePanel, button, targetString, out targetPanel, out targetTrans);
             Image image = targetTrans.GetComponent<Image>();
-            image.sprite = Singleton<AssetLoader>.Instance.nt<Sprite>(spriteStrings2);
+            image.sprite = Singleton<AssetLoader>.Instance.Load<Sprite>(spriteStrings2);
             ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, "4-" + spriteStrings2);
         }
     }

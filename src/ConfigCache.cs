@@ -48,7 +48,7 @@ public partial class ConfigCache : Singleton<ConfigCache> {
 	/// </summary>
 	private void
 	LoadOnceEffects() {
-		OnceEffectCO config = Singleton<AssetLoader>.Instance.nt<OnceEffectCO>("Config/OnceEffectCO");
+		OnceEffectCO config = Singleton<AssetLoader>.Instance.Load<OnceEffectCO>("Config/OnceEffectCO");
 
 		foreach (OnceEffectCOData data in config.dataArray) {
 			string key = data.PanelName + "_" + data.ObjName;
@@ -62,7 +62,7 @@ public partial class ConfigCache : Singleton<ConfigCache> {
 	/// </summary>
 	private void
 	LoadPuzzleButtons() {
-		PuzzleBtnCO config = Singleton<AssetLoader>.Instance.nt<PuzzleBtnCO>("Config/PuzzleBtnCO");
+		PuzzleBtnCO config = Singleton<AssetLoader>.Instance.Load<PuzzleBtnCO>("Config/PuzzleBtnCO");
 
 		foreach (PuzzleBtnCOData data in config.dataArray) {
 			string key = data.PanelName + "_" + data.BtnName;
@@ -76,7 +76,7 @@ public partial class ConfigCache : Singleton<ConfigCache> {
 
 	private void
 	LoadResponses() {
-		ResponseCO config = Singleton<AssetLoader>.Instance.nt<ResponseCO>("Config/ResponseCO");
+		ResponseCO config = Singleton<AssetLoader>.Instance.Load<ResponseCO>("Config/ResponseCO");
 
 		foreach (ResponseCOData data in config.dataArray) {
 			responses.Add(data.PanelName + "_" + data.BtnName + "_" + data.State, data);
@@ -85,7 +85,7 @@ public partial class ConfigCache : Singleton<ConfigCache> {
 
 	private void
 	LoadPanels() {
-		PanelCO config = Singleton<AssetLoader>.Instance.nt<PanelCO>("Config/PanelCO");
+		PanelCO config = Singleton<AssetLoader>.Instance.Load<PanelCO>("Config/PanelCO");
 
 		foreach (PanelCOData data in config.dataArray) {
 			panels.Add(data.PanelName, data);
@@ -93,8 +93,17 @@ public partial class ConfigCache : Singleton<ConfigCache> {
 	}
 
 	private void
+	LoadPuzzles() {
+		PuzzleCO config = Singleton<AssetLoader>.Instance.Load<PuzzleCO>("Config/PuzzleCO");
+
+		foreach (PuzzleCOData data in config.dataArray) {
+			puzzles.Add(data.Id, data);
+		}
+	}
+
+	private void
 	LoadItems() {
-		ItemCO config = Singleton<AssetLoader>.Instance.nt<ItemCO>("Config/ItemCO");
+		ItemCO config = Singleton<AssetLoader>.Instance.Load<ItemCO>("Config/ItemCO");
 
 		foreach (ItemCOData data in config.dataArray) {
 			items.Add(data.Id, data);
@@ -106,7 +115,7 @@ public partial class ConfigCache : Singleton<ConfigCache> {
 	/// </summary>
 	private void
 	LoadFormulas() {
-		FormulaCO config = Singleton<AssetLoader>.Instance.nt<FormulaCO>("Config/FormulaCO");
+		FormulaCO config = Singleton<AssetLoader>.Instance.Load<FormulaCO>("Config/FormulaCO");
 
 		foreach (FormulaCOData data in config.dataArray) {
 			formulas.Add(data.ComposedItem, data);
@@ -147,7 +156,7 @@ public partial class ConfigCache : Singleton<ConfigCache> {
 	/// </summary>
 	public MessageCOData[]
 	GetMessages() {
-		return Singleton<AssetLoader>.Instance.nt<MessageCO>("Config/MessageCO").dataArray;
+		return Singleton<AssetLoader>.Instance.Load<MessageCO>("Config/MessageCO").dataArray;
 	}
 
 	public bool

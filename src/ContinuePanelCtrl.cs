@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Main;
+using static Main;
 using DG.Tweening;
 
 /// <summary>
@@ -26,8 +26,8 @@ public class ContinuePanelCtrl: ProjBasePanelCtrl
 	public void Show(string tipStr, UnityAction confirmCall, UnityAction cancelCall)
     {
 		txtTip.text = tipStr;
-		EventUtil.AddListener(btnConfirm.onClick, confirmCall);
-		EventUtil.AddListener(btnCancel.onClick, cancelCall);
+		EventUtil.SetListener(btnConfirm.onClick, confirmCall);
+		EventUtil.SetListener(btnCancel.onClick, cancelCall);
 		Open(true);
 	}
 }

@@ -11,7 +11,7 @@ public static class CoroutineUtil {
 		if (owner) {
       owner.StartCoroutine(WaitThenInvokeRoutine(delay, action, null));
 		} else {
-      Singleton<MonoLizer>.Instance.nk(WaitThenInvokeRoutine(delay, action, condition));
+      Singleton<MonoLizer>.Instance.StartRoutine(WaitThenInvokeRoutine(delay, action, condition));
 		}
 	}
 
@@ -28,7 +28,7 @@ public static class CoroutineUtil {
 		if (owner) {
       owner.StartCoroutine(RepeatInvokeRoutine(interval, repeats, callback));
 		} else {
-      Singleton<MonoLizer>.Instance.nk(RepeatInvokeRoutine(interval, repeats, callback));
+      Singleton<MonoLizer>.Instance.StartRoutine(RepeatInvokeRoutine(interval, repeats, callback));
 		}
 	}
 

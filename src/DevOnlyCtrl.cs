@@ -11,14 +11,14 @@ public class DevOnlyCtrl : ProjBasePanelCtrl {
 
     public override void Start()
     {
-        input = Q<InputField>("InputField");
+        input = FindComponent<InputField>("InputField");
         input.onEndEdit.AddListener(value =>
         {
             // The typed text is trimmed before it is added as an item.
             Singleton<ItemUseManager>.Instance.AddItemToPanel(value.Trim(), null);
         });
 
-        Q<Button>("btnGotoEnd").onClick.AddPListener(() =>
+        FindComponent<Button>("btnGotoEnd").onClick.AddListener(() =>
         {
             // Jumps the message panel straight to the "(Ending)" label.
             Singleton<PanelManager>.Instance.GetPanel<MessagePanelCtrl>(EventKind.Message)

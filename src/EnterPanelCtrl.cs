@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Main;
+using static Main;
 using DG.Tweening;
 
 /// <summary>
@@ -24,14 +24,14 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 	{
 		base.Awake();
 		btnStart = FindComponent<Button>("btnStart");
-		EventUtil.AddListener(btnStart.onClick, OnBtnStartClicked);
+		EventUtil.SetListener(btnStart.onClick, OnBtnStartClicked);
 		btnContinue = FindComponent<Button>("btnContinue");
-		EventUtil.AddListener(btnContinue.onClick, OnBtnContinueClicked);
+		EventUtil.SetListener(btnContinue.onClick, OnBtnContinueClicked);
 
 		btnSoundOn = FindComponent<Button>("btnSoundOn");
-		EventUtil.AddListener(btnSoundOn.onClick, OnBtnSoundOn);
+		EventUtil.SetListener(btnSoundOn.onClick, OnBtnSoundOn);
 		btnSoundOff = FindComponent<Button>("btnSoundOff");
-		EventUtil.AddListener(btnSoundOff.onClick, OnBtnSoundOff);
+		EventUtil.SetListener(btnSoundOff.onClick, OnBtnSoundOff);
 
 	}
 
@@ -40,7 +40,7 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 		btnSoundOn.gameObject.SetActive(true);
 		btnSoundOff.gameObject.SetActive(false);
 		
-		Singleton<AudioManager>.Instance.MusicOff(false);
+		Singleton<AudioManager>.Instance.SetPaused(false);
 	}
 
 	private void SetSoundOff()
@@ -48,7 +48,7 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 		btnSoundOn.gameObject.SetActive(false);
 		btnSoundOff.gameObject.SetActive(true);
 		
-		Singleton<AudioManager>.Instance.MusicOff(true);
+		Singleton<AudioManager>.Instance.SetPaused(true);
 	}
 		
 	/// <summary>
@@ -115,7 +115,7 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 	/// </summary>
 	private void BeginGame()
     {
-		Singleton<AudioManager>.Instance.ChangeMusic(GlobalVars.Path_Audio_Music02);
+		Singleton<AudioManager>.Instance.PlayBgm(GlobalVars.Path_Audio_Music02);
 		
 		Close(true, false);
 
@@ -133,7 +133,7 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 	/// </summary>
 	private void OnContinueClicked(string stageID)
 	{
-		Singleton<AudioManager>.Instance.ChangeMusic(GlobalVars.Path_Audio_Music02);
+		Singleton<AudioManager>.Instance.PlayBgm(GlobalVars.Path_Audio_Music02);
 		
 		Close(true, false);
 
@@ -164,7 +164,7 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 	/// </summary>
 	public override void Open(bool isActive = true)
 	{
-		Singleton<AudioManager>.Instance.ChangeMusic(GlobalVars.Path_Audio_Music01);
+		Singleton<AudioManager>.Instance.PlayBgm(GlobalVars.Path_Audio_Music01);
 		SetSoundOn();
 		
 		base.Open(isActive);

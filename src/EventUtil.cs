@@ -86,6 +86,22 @@ public static class EventUtil
         }
     }
 
+    public static void ShowObject(this GameObject thiz)
+    {
+        CanvasGroup group = thiz.GetComponent<CanvasGroup>();
+        group.alpha = 1f;
+        group.blocksRaycasts = true;
+        group.interactable = true;
+    }
+
+    public static void HideObject(this GameObject thiz)
+    {
+        CanvasGroup group = thiz.GetComponent<CanvasGroup>();
+        group.alpha = 0f;
+        group.blocksRaycasts = false;
+        group.interactable = false;
+    }
+
     /// <summary>
     /// Destroy takes effect at the end of the frame, so the children remain for the rest of the
     /// frame.

@@ -21,7 +21,7 @@ public class InputPoller : Singleton<InputPoller>
 
         if (Input.GetButtonDown("Fire1"))
         {
-            EventBus.mb(GameEvent.KeyDown_Fire);
+            EventBus.Broadcast(GameEvent.KeyDown_Fire);
         }
 
         _inputKeyboardButton(KeyCode.W);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ByteDance.Union;
 using System.Collections.Generic;
-using Main;
+using static Main;
 /// <summary>
 /// Loads a template interstitial through Pangle and shows it as soon as it loads.
 /// </summary>

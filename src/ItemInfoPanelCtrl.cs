@@ -16,9 +16,9 @@ public class ItemInfoPanelCtrl : ProjBasePanelCtrl
     public override void Start()
     {
         btnClose = this.FindComponent<Button>("btnClose");
-        EventUtil.AddListener(btnClose.onClick, OnClick_btnClose);
+        EventUtil.SetListener(btnClose.onClick, OnClick_btnClose);
         btnAds = this.FindComponent<Button>("btnAds");
-        EventUtil.AddListener(btnAds.onClick, OnClick_btnAds);
+        EventUtil.SetListener(btnAds.onClick, OnClick_btnAds);
 
         txtTitle = this.FindComponent<Text>("txtTitle");
         txtClue = this.FindComponent<Text>("txtClue");
@@ -44,7 +44,7 @@ public class ItemInfoPanelCtrl : ProjBasePanelCtrl
         txtTitle.text = cfg.Name; // 名字
         txtClue.text = cfg.Clue; // 线索
 
-        var sprX = Singleton<AssetLoader>.Instance.LoadRes<Sprite>(iconFile);
+        var sprX = Singleton<AssetLoader>.Instance.Load<Sprite>(iconFile);
         imgItem.sprite = sprX == null ? sprX : sprX;
 
         if (_hashItemWatchedAd.Contains(btnName))

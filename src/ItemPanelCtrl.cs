@@ -20,14 +20,14 @@ public class ItemPanelCtrl : ProjBasePanelCtrl
     private Button _preBtn; // 记录上个选中的包
     public override void Start()
     {
-        btnItems = EventUtil.FindAll<Button>(transform, _btnItemName).ToArray();
+        btnItems = EventUtil.FindComponentsByNamePrefix<Button>(transform, _btnItemName).ToArray();
         foreach (var item in btnItems)
         {
-            EventUtil.AddListener(item.onClick, () => OnBtnClick(item));
+            EventUtil.SetListener(item.onClick, () => OnBtnClick(item));
             _dicBtnClickTimes[item] = 0;
             BtnIcon_SetHideFrame(item);
         }
-        _chooseFrameSprite = Singleton<AssetLoader>.Instance.LoadRes<Sprite>(_chooseFrameSpritePath);
+        _chooseFrameSprite = Singleton<AssetLoader>.Instance.Load<Sprite>(_chooseFrameSpritePath);
     }
 
     public void ReloadItems()
@@ -146,7 +146,7 @@ public class ItemPanelCtrl : ProjBasePanelCtrl
         {
             return;
         }
-        var sprX = Singleton<AssetLoader>.Instance.LoadRes<Sprite>(itemCOData.Icon1);
+        var sprX = Singleton<AssetLoader>.Instance.Load<Sprite>(itemCOData.Icon1);
         BtnIcon_SetHideChild(btnItems[emptyIndex]);
         btnItems[emptyIndex].transform.GetChild(0).GetComponent<Image>().sprite = sprX == null ? sprX : sprX;
         btnItems[emptyIndex].name = itemCOData.Id;

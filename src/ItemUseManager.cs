@@ -104,7 +104,7 @@ public class ItemUseManager : Singleton<ItemUseManager>
             _dicBtnClickTimes.Remove(btnPuzzle);
         }
 
-        Singleton<AudioManager>.Instance.PlayAudio(puzzleFileName);
+        Singleton<AudioManager>.Instance.PlaySe(puzzleFileName);
         tipPanelCtrl.ShowTip(puzzleTips);
 
         return true;

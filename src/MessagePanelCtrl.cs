@@ -29,7 +29,7 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
         _messageCOs = Singleton<ConfigCache>.Instance.GetMessages();
         UpdateLabelDic();
         btnBg = this.FindComponent<Button>("");
-        EventUtil.AddListener(btnBg.onClick, OnClick_btnBg);
+        EventUtil.SetListener(btnBg.onClick, OnClick_btnBg);
         txtMsg = this.FindComponent<Text>("");
     }
 

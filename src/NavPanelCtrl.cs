@@ -13,16 +13,16 @@ public class NavPanelCtrl : ProjBasePanelCtrl
     public override void Start()
     {
         btnGotoPre = this.FindComponent<Button>("btnGotoPre");
-        EventUtil.AddListener(btnGotoPre.onClick, OnClick_btnGotoPre);
+        EventUtil.SetListener(btnGotoPre.onClick, OnClick_btnGotoPre);
         btnGotoNext = this.FindComponent<Button>("btnGotoNext");
-        EventUtil.AddListener(btnGotoNext.onClick, OnClick_btnGotoNext);
+        EventUtil.SetListener(btnGotoNext.onClick, OnClick_btnGotoNext);
         btnGotoParent = this.FindComponent<Button>("btnGotoParent");
-        EventUtil.AddListener(btnGotoParent.onClick, OnClick_btnGotoParent);
+        EventUtil.SetListener(btnGotoParent.onClick, OnClick_btnGotoParent);
     }
     public void Attach(ProjBasePanelCtrl panel)
     {
         _currPanel = panel;
-        EventUtil.ActiveGameObject(gameObject);
+        EventUtil.ShowObject(gameObject);
         if (_currPanel.PreviousPanel != null)
         {
             btnGotoPre.gameObject.SetActive(true);
@@ -39,7 +39,7 @@ public class NavPanelCtrl : ProjBasePanelCtrl
 
     public override void Close(bool isAct = true, bool isDestroy = false)
     {
-        EventUtil.ActiveGameObject(gameObject);
+        EventUtil.ShowObject(gameObject);
     }
 
     public override void DisableButtons()
@@ -57,19 +57,19 @@ public class NavPanelCtrl : ProjBasePanelCtrl
 
     private void OnClick_btnGotoPre()
     {
-        Singleton<AudioManager>.Instance.PlayAudio(Main.GlobalVars.Path_Audio_Se_Nav);
+        Singleton<AudioManager>.Instance.PlaySe(Main.GlobalVars.Path_Audio_Se_Nav);
         _currPanel.Close(true, false);
         _currPanel.PreviousPanel.Open(true);
     }
     private void OnClick_btnGotoNext()
     {
-        Singleton<AudioManager>.Instance.PlayAudio(Main.GlobalVars.Path_Audio_Se_Nav);
+        Singleton<AudioManager>.Instance.PlaySe(Main.GlobalVars.Path_Audio_Se_Nav);
         _currPanel.Close(true, false);
         _currPanel.Next.Open(true);
     }
     private void OnClick_btnGotoParent()
     {
-        Singleton<AudioManager>.Instance.PlayAudio(Main.GlobalVars.Path_Audio_Se_Nav);
+        Singleton<AudioManager>.Instance.PlaySe(Main.GlobalVars.Path_Audio_Se_Nav);
         _currPanel.Close(true, false);
         _currPanel.Parent.Open(true);
     }

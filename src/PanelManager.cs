@@ -126,7 +126,7 @@ public class PanelManager : Singleton<PanelManager> {
     /// <summary>清理某个UI层</summary>
     /// <param name="layer"></param>
     public void ClearLayer(EventKind layer) {
-        EventUtil.ClearChildren(layerGoDic[layer]);
+        EventUtil.DestroyChildren(layerGoDic[layer]);
     }
 
     public GameObject ClearAndLoad(string objName, EventKind layer) {

@@ -14,7 +14,7 @@ public class PopupPanelCtrl : ProjBasePanelCtrl
     public override void Start()
     {
         btnClose = FindComponent<Button>("btnClose");
-        EventUtil.AddListener(btnClose.onClick, BtnCloseOnClick);
+        EventUtil.SetListener(btnClose.onClick, BtnCloseOnClick);
 
         itme = FindComponent<Image>("item");
         bg = FindComponent<Image>("bg");
@@ -26,7 +26,7 @@ public class PopupPanelCtrl : ProjBasePanelCtrl
         // sprite.
         base.Open(false);
         string path = itemSpPath;
-        Sprite img = Singleton<AssetLoader>.Instance.LoadAsset<Sprite>(path);
+        Sprite img = Singleton<AssetLoader>.Instance.Load<Sprite>(path);
         if (!img) { return; }
         bg.sprite = img;
     }

@@ -9,6 +9,8 @@ public class SoundPrefs : ScriptableObject
 }
 #endregion
 
+public class ActionBase { }
+
 #region 原创事件系统控制方式一：GameAction管理 (普通版)
 
 public class GameAction<t> : ActionBase

@@ -1,4 +1,4 @@
-using Main;
+using static Main;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -211,7 +211,7 @@ public class ProjBasePanelCtrl : BasePanelCtrl
             {
                 // Code 4 needs a second part; a value without a '-' throws here.
                 string spPath = parts[1];
-                Sprite sprite = Singleton<AssetLoader>.Instance.LoadAsset<Sprite>(spPath);
+                Sprite sprite = Singleton<AssetLoader>.Instance.Load<Sprite>(spPath);
                 Image img = FindComponent<Image>(key);
                 img.sprite = sprite;
             }

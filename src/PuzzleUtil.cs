@@ -177,7 +177,7 @@ public partial class PuzzleUtil
         // A value missing from the range leaves the current sprite as it is.
         if (index < 0) return;
         string path = spriteDir + sprites[index];
-        var sprite = Singleton<AssetLoader>.Instance.LoadAsset<Sprite>(path);
+        var sprite = Singleton<AssetLoader>.Instance.Load<Sprite>(path);
         button.GetComponent<Image>().sprite = sprite;
     }
 
@@ -302,6 +302,18 @@ public partial class PuzzleUtil
     static void FloorState1(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
     {
         ApplyInitState(ctrl,puzzleData);
+    }
+
+    public static void ApplyInitState(BasePopupPanelCtrl ctrl, PuzzleCOData data)
+    {
+        List<PuzzleBtnCOData> btnCOs;
+        Singleton<ConfigCache>.Instance.GetPuzzleButtonsByGroup(data.Id, out btnCOs);
+        foreach (var btn in btnCOs)
+        {
+            var button = ctrl.FindComponent<Button>(btn.BtnName);
+            ApplyButtonState(button, btn.RightValue, btn.ValueRange, btn.SpriteDir, btn.Sprites, data.PzlType);
+            button.interactable = false;
+        }
     }
 
     public static void DisableButtonsOf(ProjBasePanelCtrl ctrl, PuzzleCOData  data)

@@ -77,7 +77,7 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
         {
             return;
         }
-        Singleton<AudioManager>.Instance.PlayAudio(puzzleBtnCOData.BtnSe);
+        Singleton<AudioManager>.Instance.PlaySe(puzzleBtnCOData.BtnSe);
 
 
         string type = puzzleCOData.PzlType;
@@ -115,6 +115,25 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
             OnClick_OrderClickASwitchValue(btn, panelCtrl, puzzleCOData, puzzleBtnCOData);
             return;
         }
+    }
+
+    private void OnClick_ValueCombination(Button btn, ProjBasePanelCtrl panelCtrl, PuzzleCOData puzzleCOData, PuzzleBtnCOData puzzleBtnCOData)
+    {
+        string btnName = panelCtrl.name + "_" + btn.name;
+
+        int puzzleOriginalValue = GetBtnValue(btnName, puzzleBtnCOData.InitValue);
+        int puzzleNewValue = 0;
+        int clickTimes = 0;
+
+        if (!PuzzleUtil.AdvanceValue(puzzleOriginalValue, puzzleBtnCOData.ValueRange, ref puzzleNewValue, ref clickTimes, puzzleBtnCOData.LoopOnce))
+        {
+            return;
+        }
+
+        SetBtnValue(btnName, puzzleNewValue);
+        PuzzleUtil.ApplyButtonState(btn, puzzleNewValue, puzzleBtnCOData.ValueRange, puzzleBtnCOData.SpriteDir, puzzleBtnCOData.Sprites, puzzleCOData.PzlType);
+
+        TryAdvance(btn, panelCtrl, puzzleCOData);
     }
 
     private void OnClick_OrderClickASwitchValue(Button btn, ProjBasePanelCtrl panelCtrl, PuzzleCOData puzzleCOData, PuzzleBtnCOData puzzleBtnCOData)
@@ -350,7 +369,7 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
             panelCtrl.Close(false, false);
         }
 
-        Singleton<MonoLizer>.Instance.AppendCoroutine(ExcuteResponse(btn, panelCtrl, fileName));
+        Singleton<MonoLizer>.Instance.StartRoutine(ExcuteResponse(btn, panelCtrl, fileName));
         ProgressData.AddSolvePzl(fullValue);
     }
 
@@ -519,7 +538,7 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
     private void ShowTipPanel(string itemTips, string tipResources)
     {
         Singleton<PanelManager>.Instance.GetPanel<TipPanelCtrl>(EventKind.Message).ShowTip(itemTips);
-        Singleton<AudioManager>.Instance.PlayAudio(tipResources);
+        Singleton<AudioManager>.Instance.PlaySe(tipResources);
     }
     #endregion
 }

@@ -1,5 +1,5 @@
 using ByteDance.Union;
-using Main;
+using static Main;
 using UnityEngine;
 /// <summary>
 /// Loads and shows rewarded videos; on close it unlocks the clue and preloads the next video.
@@ -58,7 +58,7 @@ public class RewardAdsMgr : BaseAdsMgr<RewardAdsMgr>
         // A non-null panel is cast to ItemInfoPanelCtrl, so only that panel type may be passed in.
         if (curPanel)
         {
-            ((ItemInfoPanelCtrl)curPanel).SaveClueInfo();
+            ((ItemInfoPanelCtrl)curPanel).SetIsPlayAdWatched();
         }
         else
         {

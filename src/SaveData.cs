@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Dynamic;
-using ES3Types;
 
 /// <summary>
 /// Thin wrapper over Easy Save 3 default-file calls; the key constants name the slots used for

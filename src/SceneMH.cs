@@ -52,7 +52,7 @@ public class SceneLoader : Singleton<SceneLoader>
         // value from this loop.
         while (!io.isDone)
         {
-            EventBus.ma(GameEvent.ProgressUpdated, io.progress);
+            EventBus.Broadcast<float>(GameEvent.ProgressUpdated, io.progress);
             yield return null;
         }
 

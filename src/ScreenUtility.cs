@@ -95,3 +95,8 @@ public class ScreenUtility
     }
 
 }
+
+public class Borders
+{
+    public float minX, maxX, minY, maxY;
+}

@@ -4,7 +4,7 @@ public class ScreenVignette {
 	private static int pulseCount;
 
 	/// <summary>
-	/// Mesh renderers are brightened through _ColorIntensity, or through _Color via EventUtil.lc.
+	/// Mesh renderers are brightened through _ColorIntensity, or through _Color via EventUtil.ScaleMaterialColor.
 	/// Sprites get their colour times 5 with alpha forced to 1. Reading .material gives each
 	/// renderer its own material instance. The restore runs one frame later.
 	/// </summary>
@@ -15,7 +15,7 @@ public class ScreenVignette {
 				if (renderers[i].material.HasProperty("_ColorIntensity")) {
 					renderers[i].material.SetFloat("_ColorIntensity", intensity);
 				} else if (renderers[i].material.HasProperty("_Color")) {
-					EventUtil.lc(renderers[i].material, intensity);
+					EventUtil.ScaleMaterialColor(renderers[i].material, intensity);
 				}
 			} else if (renderers[i] is UnityEngine.SpriteRenderer) {
 				UnityEngine.Color color = renderers[i].material.color * 5.0f;
@@ -24,7 +24,7 @@ public class ScreenVignette {
 			}
 		}
 
-		Singleton<MonoLizer>.Instance.nk(RestoreRenderersRoutine(renderers, intensity, onComplete));
+		Singleton<MonoLizer>.Instance.StartRoutine(RestoreRenderersRoutine(renderers, intensity, onComplete));
 	}
 
 	/// <summary>
@@ -45,7 +45,7 @@ public class ScreenVignette {
 				if (renderers[i].material.HasProperty("_ColorIntensity")) {
 					renderers[i].material.SetFloat("_ColorIntensity", 1);
 				} else if (renderers[i].material.HasProperty("_Color")) {
-					EventUtil.lc(renderers[i].material, 1 / intensity);
+					EventUtil.ScaleMaterialColor(renderers[i].material, 1 / intensity);
 				}
 			} else {
 				renderers[i].material.color = UnityEngine.Color.white;
@@ -92,7 +92,7 @@ public class ScreenVignette {
 			return;
 		}
 
-		Singleton<MonoLizer>.Instance.nk(FadeVignetteRoutine());
+		Singleton<MonoLizer>.Instance.StartRoutine(FadeVignetteRoutine());
 	}
 
 	/// <summary>
@@ -110,7 +110,7 @@ public class ScreenVignette {
 			if (pulseCount > 1) {
 				pulseCount--;
 
-				Singleton<MonoLizer>.Instance.nk(FadeVignetteRoutine());
+				Singleton<MonoLizer>.Instance.StartRoutine(FadeVignetteRoutine());
 
 				yield break;
 			}

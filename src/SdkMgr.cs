@@ -31,6 +31,8 @@ public class SdkBase
     }
 }
 
+public class DefaultSdk : SdkBase { }
+
 /// <summary>
 /// Forwards each call to the SdkBase chosen in Awake, here DefaultSdk. Any call made before Awake
 /// runs finds Instance null.

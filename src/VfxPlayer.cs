@@ -16,7 +16,7 @@ public class VfxPlayer {
 
 		PlaceAndPlay(effect, position);
 
-		Singleton<MonoLizer>.Instance.nk(WaitAndRecycleRoutine(kind, effect, onFinished));
+		Singleton<MonoLizer>.Instance.StartRoutine(WaitAndRecycleRoutine(kind, effect, onFinished));
 	}
 
 	/// <summary>

@@ -15,7 +15,7 @@ public class VfxPool {
 	public static void
 	LoadPrefabs() {
 		string path = "Prefabs/VFX/";
-		UnityEngine.GameObject[] loaded = Singleton<AssetLoader>.Instance.nu<UnityEngine.GameObject>(path);
+		UnityEngine.GameObject[] loaded = Singleton<AssetLoader>.Instance.LoadAll<UnityEngine.GameObject>(path);
 		prefabs = new UnityEngine.GameObject[loaded.Length];
 
 		for (int i = 0; i < loaded.Length; i++) {

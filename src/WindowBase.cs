@@ -10,7 +10,7 @@ public class WindowBase {
 
         // A close button named "btnClose" is optional, and windows without one must be closed in
         // code.
-        Button closeBtn = EventUtil.GetComponentFromGameObject<Button>(panelObject, "btnClose");
+        Button closeBtn = EventUtil.GetChildComponent<Button>(panelObject, "btnClose");
         if (closeBtn) {
             closeBtn.onClick.AddListener(OnCloseClicked);
         }

@@ -1,4 +1,3 @@
-using UTJson;
 using UnityEngine;
 
 namespace Utage
