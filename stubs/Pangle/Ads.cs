@@ -108,11 +108,4 @@ namespace ByteDance.Union
     public sealed class ExpressRewardVideoAd
     {
     }
-
-    /// <summary>
-    /// Only held (and dropped) by the ad managers; never loaded by this stand-in.
-    /// </summary>
-    public sealed class NativeAd
-    {
-    }
 }

@@ -298,7 +298,7 @@ namespace UnityEngine
 
         internal static ScriptableObject ReadScriptable(JObject json, Type type)
         {
-            if (json["type"] != null && (type == typeof(ScriptableObject) || type == typeof(Object)))
+            if (json["type"] != null)
                 type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType((string)json["type"])).First(t => t != null);
             var so = ScriptableObject.CreateInstance(type);
             var values = (JObject)json.DeepClone();

@@ -186,6 +186,8 @@ namespace UnityEngine
         {
             for (int i = 0; i < positions.Length && i < m_Positions.Length; i++) m_Positions[i] = positions[i];
         }
+
+        public Vector3 GetPosition(int index) => m_Positions[index];
     }
 
     // An orthographic camera at one pixel per world unit, its position at the centre of the screen.

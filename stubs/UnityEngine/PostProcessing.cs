@@ -26,11 +26,13 @@ namespace UnityEngine.Rendering.PostProcessing
 
     public class PostProcessEffectSettings : ScriptableObject { }
 
+    [System.Serializable]
     public class ParameterOverride<T>
     {
         public T value;
     }
 
+    [System.Serializable]
     public sealed class FloatParameter : ParameterOverride<float> { }
 
     public sealed class Vignette : PostProcessEffectSettings
