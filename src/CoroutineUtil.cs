@@ -9,7 +9,7 @@ public static class CoroutineUtil {
 	InvokeAfterDelay(float delay, UnityEngine.Events.UnityAction action, ConditionCheck condition = null, UnityEngine.MonoBehaviour owner =
 		null) {
 		if (owner) {
-      owner.StartCoroutine(WaitThenInvokeRoutine(delay, action, null));
+      owner.StartCoroutine(WaitThenInvokeRoutine(delay, action, condition));
 		} else {
       Singleton<MonoLizer>.Instance.StartRoutine(WaitThenInvokeRoutine(delay, action, condition));
 		}

@@ -106,12 +106,6 @@ public class Md5Hash {
             padCount = 55 - pad;
             totalLength = (length - pad) + 64;
         }
-        else if (pad == 56)
-        {
-            padCount = 0;
-            appendMarker = 0;
-            totalLength = length + 8;
-        }
         else
         {
             padCount = (63 - pad) + 56;

@@ -1,0 +1,2 @@
+// The engine stand-in is single-threaded and keeps its scene in static state, so tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
