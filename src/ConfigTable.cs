@@ -144,6 +144,6 @@ public class RoleTable : ConfigTable<RoleConfig, RoleTable>
 {
     public RoleTable()
     {
-        LoadCSV("Config/csv/Role.csv");
+        LoadCSV("Config/csv/Role");
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class DestroyWithTarget : MonoBehaviour
 {
-    private Transform target;
+    public Transform target;
 
     private void Update()
     {

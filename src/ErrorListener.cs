@@ -16,6 +16,11 @@ public class ErrorListener : MonoBehaviour
 
     private Vector2 scrollPosition = Vector2.zero;
 
+    private void Awake()
+    {
+        Application.logMessageReceived += MyLogCallback;
+    }
+
     private void OnGUI()
     {
         if (showGUI)

@@ -31,7 +31,7 @@ public class InputPoller : Singleton<InputPoller>
     {
         if (Input.GetKeyDown(key))
         {
-
+            EventBus.Broadcast(ToGameEvent(key));
         }
     }
 

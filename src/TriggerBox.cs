@@ -23,11 +23,22 @@ public class TriggerBox : MonoBehaviour
 
     void Start()
     {
+        box = GetComponent<BoxCollider>();
+        parentName = transform.parent.name;
+        parentTrans = transform.parent.parent;
     }
 
     private void OnTriggerEnter(Collider other)
     {
-
+        foreach (var item in appearings) item.SetActive(true);
+        foreach (var item in hidings)
+        {
+            if (item.isDetroy) Destroy(item.go);
+            else item.go.SetActive(false);
+        }
+        OnBoxTrig.Invoke();
+        Instantiate(Resources.Load<GameObject>(prefabPre + path), parentTrans);
+        DestroyParent();
     }
 
     /// <summary>

@@ -94,6 +94,12 @@ namespace UnityEngine
             return list;
         }
 
+        internal static void FillDefaults(object target)
+        {
+            foreach (FieldInfo f in Fields(target.GetType()))
+                if (f.GetValue(target) == null) f.SetValue(target, DefaultFor(f.FieldType));
+        }
+
         /// <summary>Unity never leaves a serialized string, list or nested class null.</summary>
         internal static object DefaultFor(Type t)
         {
@@ -266,8 +272,7 @@ namespace UnityEngine
                               throw new InvalidDataException(type.Name + " has no member " + pair.Key);
                 f.SetValue(target, Convert(pair.Value, f.FieldType, root));
             }
-            foreach (FieldInfo f in Serialized.Fields(type))
-                if (f.GetValue(target) == null) f.SetValue(target, Serialized.DefaultFor(f.FieldType));
+            Serialized.FillDefaults(target);
         }
 
         static object Convert(JToken token, Type type, GameObject root)
@@ -339,6 +344,8 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+
+        static Resources() => System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 

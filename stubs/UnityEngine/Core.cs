@@ -115,6 +115,7 @@ namespace UnityEngine
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
             var c = (Component)Activator.CreateInstance(type, true);
+            Serialized.FillDefaults(c);
             AttachComponent(c);
             if (!isAsset && !PlayerLoop.suspendLifecycle) PlayerLoop.Refresh(this);
             return c;

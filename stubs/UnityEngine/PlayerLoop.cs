@@ -214,7 +214,7 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToList()) Teardown(c);
+                foreach (Component c in go.components.Skip(1).Append(go.transform).ToList()) Teardown(c);
                 go.transform.parentTransform?.children.Remove(go.transform);
                 go.destroyed = true;
                 scene.Remove(go);
