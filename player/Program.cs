@@ -15,6 +15,16 @@ public static class Program
 
     public static void Main()
     {
+        BuildScene();
+        string line;
+        while ((line = Console.ReadLine()) != null && Run(line.Trim()))
+            PlayerLoop.Step(Step);
+        PlayerLoop.Quit();
+    }
+
+    /// <summary>Builds the scene as the game's scene holds it and runs its first frame.</summary>
+    public static void BuildScene()
+    {
         var root = new GameObject("UIRoot") { tag = GlobalVarsSO.Tag_UIRoot };
         uiRoot = root.transform;
         foreach (string layer in new[] { "Touch", "Normal", "Popup", "Message" })
@@ -31,11 +41,6 @@ public static class Program
         mainGo.SetActive(true);
         new GameObject("SplashAdsMgr").AddComponent<SplashAdsMgr>();
         PlayerLoop.Step(Step);
-
-        string line;
-        while ((line = Console.ReadLine()) != null && Run(line.Trim()))
-            PlayerLoop.Step(Step);
-        PlayerLoop.Quit();
     }
 
     static bool Run(string line)

@@ -107,6 +107,7 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
         Open(true);
         _isFinished = false;
         _isEndingOrStartLabel = fullNamePath;
+        _tween?.Kill();
         OnClick_btnBg();
     }
 }
