@@ -35,7 +35,6 @@ namespace DG.Tweening
 
         public bool IsPlaying() => playing && !killed;
         public void Pause() => playing = false;
-        public void Play() => playing = true;
         public void Kill() => killed = true;
 
         internal void Step(float deltaTime)

@@ -31,6 +31,7 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static void Destroy(Object obj, float t = 0f) => PlayerLoop.ScheduleDestroy(obj, t);
+
         public static void DestroyImmediate(Object obj) => PlayerLoop.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
@@ -165,6 +166,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name) =>
             PlayerLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+
     }
 
     public class Component : Object
@@ -220,9 +222,6 @@ namespace UnityEngine
             MethodInfo m = PlayerLoop.FindMethod(GetType(), methodName);
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null }));
         }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this);
     }
 
     public class Transform : Component, IEnumerable
@@ -259,14 +258,6 @@ namespace UnityEngine
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-
-        public void SetAsLastSibling()
-        {
-            if (parentTransform == null) return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Add(this);
-        }
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
@@ -285,7 +276,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 
         public Vector3 lossyScale => parentTransform == null ? m_LocalScale : Vector3.Scale(parentTransform.lossyScale, m_LocalScale);
 
@@ -313,7 +303,6 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulers) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Translate(Vector3 v) => position += v;
     }
 
     public sealed class RectTransform : Transform

@@ -125,9 +125,6 @@ namespace UnityEngine
             SendAll("OnApplicationQuit");
         }
 
-        /// <summary>Sends OnApplicationFocus or OnApplicationPause to every live behaviour.</summary>
-        public static void SendAppMessage(string message, bool value) => SendAll(message, value);
-
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var co = new Coroutine { owner = owner };
@@ -137,17 +134,12 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner)) co.stopped = true;
-        }
-
         static void StepCoroutines()
         {
             foreach (Coroutine co in coroutines.ToList())
             {
                 if (co.done) continue;
-                if (co.stopped || !co.owner || !co.owner.gameObject.activeInHierarchy) { Finish(co); continue; }
+                if (!co.owner || !co.owner.gameObject.activeInHierarchy) { Finish(co); continue; }
                 if (co.Waiting()) continue;
                 Advance(co);
             }
@@ -258,15 +250,13 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int resumeFrame;
-        internal bool done, stopped;
+        internal bool done;
 
         internal bool Waiting()
         {
@@ -302,7 +292,6 @@ namespace UnityEngine
         }
 
         public float progress => isDone ? 1f : 0.9f * (Time.frameCount - created) / (readyFrame - created);
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class Time
@@ -314,7 +303,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance(float seconds)
         {
@@ -337,11 +325,8 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
 
         public static bool GetMouseButtonDown(int button) => mouseDown.Contains(button);
-        public static bool GetMouseButton(int button) => mouseDown.Contains(button);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
         public static bool GetButtonDown(string name) => buttonsDown.Contains(name) || name == "Fire1" && mouseDown.Contains(0);
-        public static float GetAxis(string name) => 0f;
 
         /// <summary>A tap at a screen point (pixels, origin bottom-left) for this frame.</summary>
         public static void Tap(Vector2 position)

@@ -24,12 +24,10 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(LogType.Log, message, Environment.StackTrace);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message, Environment.StackTrace);
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, message, Environment.StackTrace);
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace ?? "");
 
         static void Write(LogType type, object message, string stackTrace)
@@ -41,8 +39,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { LinuxPlayer = 13, Android = 11 }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -51,9 +47,6 @@ namespace UnityEngine
         internal static bool quitting;
 
         public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static int targetFrameRate { get; set; } = -1;
-        public static string dataPath => AppContext.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
         public static string persistentDataPath

@@ -9,10 +9,7 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool IsValid() => name != null;
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {

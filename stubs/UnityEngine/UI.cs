@@ -119,9 +119,6 @@ namespace UnityEngine.UI
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
 
-        // Host-facing: whether a tap would reach this button now.
-        public bool IsTappable => AcceptsPointer();
-
         // Host-facing: delivers a tap; invokes onClick and returns true only if the button accepts it.
         public bool Tap()
         {
