@@ -39,7 +39,7 @@ public class NavPanelCtrl : ProjBasePanelCtrl
 
     public override void Close(bool isAct = true, bool isDestroy = false)
     {
-        EventUtil.ShowObject(gameObject);
+        EventUtil.HideObject(gameObject);
     }
 
     public override void DisableButtons()

@@ -261,8 +261,10 @@ public class PlayerJobsTests
         Assert.Contains("[EnterPanel]", s[5]);
         Assert.Equal("", Stages(s[5]));
         Assert.Null(Panel(s[5], "ItemPanel"));
+        Assert.Null(Panel(s[5], "NavPanel"));
         Assert.Null(Panel(s[6], "ContinuePanel"));              // nothing saved: Start starts at once
         Assert.Equal("Stage01", Stages(s[6]));
+        Assert.Contains("button btnGotoNext", Panel(s[6], "NavPanel"));
     }
 
     [Fact]
