@@ -2,7 +2,6 @@
 // DOTween.Tick. Start values are read on a tween's first step; the default ease is OutQuad.
 using System;
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -152,39 +151,13 @@ namespace DG.Tweening
                 };
             });
 
-        // Typewriter: the text grows from "" to endValue. With rich text, tags are not counted as
-        // characters and the tags still open in the shown part are closed.
+        // Typewriter: the text grows from "" to endValue. Rich-text tags are typed like any other
+        // characters; the game types plain text only.
         public static Tweener DOText(this Text target, string endValue, float duration, bool richTextEnabled = true) =>
             new Tweener(target, duration, () =>
             {
                 string full = endValue ?? "";
-                Typed(full, int.MaxValue, richTextEnabled, out int length);
-                return e => target.text = e >= 1f ? full
-                    : Typed(full, (int)Math.Round(length * e), richTextEnabled, out _);
+                return e => target.text = full.Substring(0, e >= 1f ? full.Length : (int)Math.Round(full.Length * e));
             });
-
-        static string Typed(string s, int count, bool rich, out int shown)
-        {
-            shown = 0;
-            if (!rich)
-            {
-                shown = Math.Min(count, s.Length);
-                return s.Substring(0, shown);
-            }
-            var sb = new StringBuilder();
-            var open = new Stack<string>();
-            for (int i = 0; i < s.Length && shown < count; i++)
-            {
-                int close = s[i] == '<' ? s.IndexOf('>', i) : -1;
-                if (close < 0) { sb.Append(s[i]); shown++; continue; }
-                string tag = s.Substring(i, close - i + 1);
-                sb.Append(tag);
-                i = close;
-                if (tag.StartsWith("</")) { if (open.Count > 0) open.Pop(); }
-                else open.Push(tag.Substring(1, tag.Length - 2).Split('=', ' ')[0]);
-            }
-            while (open.Count > 0) sb.Append("</").Append(open.Pop()).Append('>');
-            return sb.ToString();
-        }
     }
 }

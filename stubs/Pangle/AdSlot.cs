@@ -1,4 +1,5 @@
 // Stand-in for the Pangle ad SDK (ByteDance.Union), with no network: the ad request parameters.
+// Only the values the stand-in ads use are kept; with no network the others go nowhere.
 namespace ByteDance.Union
 {
     public enum AdOrientation
@@ -9,18 +10,10 @@ namespace ByteDance.Union
 
     public sealed class AdSlot
     {
-        public string CodeId { get; private set; }
-        public int ImageWidth { get; private set; }
-        public int ImageHeight { get; private set; }
         public float ExpressViewWidth { get; private set; }
         public float ExpressViewHeight { get; private set; }
-        public bool SupportDeepLink { get; private set; }
-        public int AdCount { get; private set; }
         public string RewardName { get; private set; }
         public int RewardAmount { get; private set; }
-        public string UserID { get; private set; }
-        public string MediaExtra { get; private set; }
-        public AdOrientation Orientation { get; private set; }
 
         private AdSlot()
         {
@@ -30,18 +23,9 @@ namespace ByteDance.Union
         {
             private readonly AdSlot slot = new AdSlot();
 
-            public Builder SetCodeId(string codeId)
-            {
-                slot.CodeId = codeId;
-                return this;
-            }
+            public Builder SetCodeId(string codeId) => this;
 
-            public Builder SetImageAcceptedSize(int width, int height)
-            {
-                slot.ImageWidth = width;
-                slot.ImageHeight = height;
-                return this;
-            }
+            public Builder SetImageAcceptedSize(int width, int height) => this;
 
             public Builder SetExpressViewAcceptedSize(float width, float height)
             {
@@ -50,17 +34,9 @@ namespace ByteDance.Union
                 return this;
             }
 
-            public Builder SetSupportDeepLink(bool support)
-            {
-                slot.SupportDeepLink = support;
-                return this;
-            }
+            public Builder SetSupportDeepLink(bool support) => this;
 
-            public Builder SetAdCount(int count)
-            {
-                slot.AdCount = count;
-                return this;
-            }
+            public Builder SetAdCount(int count) => this;
 
             public Builder SetRewardName(string name)
             {
@@ -74,23 +50,11 @@ namespace ByteDance.Union
                 return this;
             }
 
-            public Builder SetUserID(string userId)
-            {
-                slot.UserID = userId;
-                return this;
-            }
+            public Builder SetUserID(string userId) => this;
 
-            public Builder SetMediaExtra(string extra)
-            {
-                slot.MediaExtra = extra;
-                return this;
-            }
+            public Builder SetMediaExtra(string extra) => this;
 
-            public Builder SetOrientation(AdOrientation orientation)
-            {
-                slot.Orientation = orientation;
-                return this;
-            }
+            public Builder SetOrientation(AdOrientation orientation) => this;
 
             public AdSlot Build()
             {

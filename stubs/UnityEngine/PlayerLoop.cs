@@ -113,7 +113,7 @@ namespace UnityEngine
             SendAll("LateUpdate");
             GUI.BeginFrame();
             SendAll("OnGUI");
-            RunDestroys(false);
+            RunDestroys();
             Input.EndFrame();
         }
 
@@ -193,9 +193,9 @@ namespace UnityEngine
             pendingDestroys.Add((obj, Time.time + delay));
         }
 
-        static void RunDestroys(bool all)
+        static void RunDestroys()
         {
-            var due = pendingDestroys.Where(p => all || p.time <= Time.time).ToList();
+            var due = pendingDestroys.Where(p => p.time <= Time.time).ToList();
             pendingDestroys.RemoveAll(due.Contains);
             foreach (var p in due) DestroyNow(p.obj);
         }
