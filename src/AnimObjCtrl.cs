@@ -25,6 +25,12 @@ public class AnimObjCtrl : MonoBehaviour
         DetectLifeTime();
         if (DestroyOnComplete) DelayToDestroy(gameObject,delayTime);
         if (isPlayOnce) PlayOnce();
+        // With neither flag set nothing is removed, but the buttons still come back after the delay.
+        if (!DestroyOnComplete && !isPlayOnce)
+        {
+            var ctrl = GetComponentInParent<ProjBasePanelCtrl>();
+            CoroutineUtil.InvokeAfterDelay(delayTime, () => DelOpenAction(ctrl), null, null);
+        }
         // The nearest parent panel must exist, and so must the nav panel, or these calls throw.
         AddBlockLayer();
     }

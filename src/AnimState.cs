@@ -38,7 +38,7 @@ public class StateMachine : Singleton<StateMachine>
 
     public StateMachine()
     {
-        states = new AnimState[1];
+        states = new AnimState[(int)PlayerState.Max];
     }
 
     /// <summary>

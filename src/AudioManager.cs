@@ -68,18 +68,19 @@ public class AudioManager : Singleton<AudioManager>
     public void PlaySe(string audioPath, UnityAction<AudioSource> call = null)
     {
         if (string.IsNullOrEmpty(audioPath)) return;
-        AudioSource audioSource = GetAudioSource();
-        // The source is picked before the clip loads. While muted, the clip is assigned but never
-        // played.
+        // The source is picked once the clip has loaded, so sounds asked for together get a source
+        // each. While muted, the clip is assigned but never played.
         Singleton<AssetLoader>.Instance.StartLoadCoroutine<AudioClip>(audioPath, delegate(AudioClip ac)
         {
             if ((bool)ac)
             {
+                AudioSource audioSource = GetAudioSource();
                 audioSource.clip = ac;
                 if (!isMute)
                 {
                     audioSource.Play();
                 }
+                call?.Invoke(audioSource);
             }
         });
     }

@@ -202,7 +202,7 @@ public class BasePanelCtrl : MonoBehaviour {
         if (isFade) {
             FadeOut();
             // Hiding or destroying waits fadeDuration so the fade-out finishes first. IsOpen is
-            // false at once, so Open during that wait is allowed and the pending hide still runs.
+            // false at once, so Open during that wait is allowed, and the pending hide then skips.
             StartCoroutine(CloseCoroutine(isDestory));
         } else {
             DestroyObj(isDestory);
@@ -212,7 +212,7 @@ public class BasePanelCtrl : MonoBehaviour {
 
     IEnumerator CloseCoroutine(bool isDestory) {
         yield return new WaitForSeconds(fadeDuration);
-        DestroyObj(isDestory);
+        if (!IsOpen) DestroyObj(isDestory);
     }
 
     private void DestroyObj(bool isDestory = false) {

@@ -91,8 +91,8 @@ public class BasePopupPanelCtrl : ProjBasePanelCtrl
     /// </summary>
     private void ShowAndSetBtnRewardAds()
     {
-        // Popups without a tip leave the shared ad button wherever it was last attached.
-        if (string.IsNullOrEmpty(tipInfo))
+        // Popups without a tip, or with no ad button loaded, leave it wherever it was last attached.
+        if (string.IsNullOrEmpty(tipInfo) || !go_btnRewardAds)
         {
             return;
         }

@@ -49,13 +49,15 @@ public class Broadcaster : Singleton<Broadcaster>
     public void Notify(Notification message)
     {
         // Count is re-read on every pass, so listeners added during Notify are called too; null
-        // entries are skipped.
+        // entries are skipped. A listener that removes itself (or an earlier one) shifts the list
+        // down, so the same index is read again.
         for (int i = 0; i < Listeners.Count; i++)
         {
             var listener = Listeners[i];
             if (listener != null)
             {
                 listener.Receive(message);
+                if (i < Listeners.Count && Listeners[i] != listener) i--;
             }
         }
     }

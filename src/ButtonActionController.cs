@@ -18,6 +18,8 @@ public class ButtonActionController : Singleton<ButtonActionController>
     {
         string buttonName = button.name;
         string panelBtnKey = basePanel.name + "_" + buttonName;
+        // A fail block that threw or was stopped never cleared flag 1; a new click starts without it.
+        StateFlags.Clear(StateFlags.FlagFirst);
 
 
         // The response key is "<panel>_<button>_<state>", where the state comes from the saved
@@ -70,9 +72,9 @@ public class ButtonActionController : Singleton<ButtonActionController>
                 // step, so a Wait placed last in the chain never delays anything.
                 if (preCmd.StartsWith(PlotCommand.Wait.ToString()))
                 {
-                    // "Wait0.5" becomes 0.5 seconds after the brackets are cleaned; a value that
-                    // is not a number throws and aborts the coroutine.
-                    var value = float.Parse(PuzzleUtil.CleanKey(preCmd.Replace("Wait", "")));
+                    // "Wait0.5" becomes 0.5 seconds after the brackets are cleaned, whatever the
+                    // device's locale; a value that is not a number throws and aborts the coroutine.
+                    var value = float.Parse(PuzzleUtil.CleanKey(preCmd.Replace("Wait", "")), System.Globalization.CultureInfo.InvariantCulture);
                     yield return new WaitForSeconds(value);
                 }
                 else if (preCmd.StartsWith("UseItem") && !isUsedItem)
@@ -308,7 +310,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
         // list of its own.
         var commands = content.Split(new char[] { ',' });
         // Flag 1 marks that actions run without a response row, which routes DispatchAction to its
-        // argument-only overloads; it is cleared after the last action.
+        // argument-only overloads; it is cleared after the last action, or by the next click.
         StateFlags.AddFlags(1);
         for (int i = 0; i < commands.Length; i++)
         {
@@ -327,12 +329,11 @@ public class ButtonActionController : Singleton<ButtonActionController>
         Transform targetGo;
         PuzzleUtil.ResolveTarget(basePanel, button, param2[0].Trim(), out storagePanel, out targetGo);
         Image image = targetGo.GetComponent<Image>();
-        // The values are passed as-is to Color, whose channels run from 0 to 1, so any value of 1
-        // or more gives a full channel; "255,0,0" yields red.
+        // The values run from 0 to 255 and are scaled to Color's 0 to 1; "255,128,0" yields orange.
         int R = int.Parse(param2[1].Trim());
         int G = int.Parse(param2[2].Trim());
         int B = int.Parse(param2[3].Trim());
-        image.color = new Color(R, G, B);
+        image.color = new Color(R / 255f, G / 255f, B / 255f);
     }
     /// <summary>
     /// Counter map kept apart from the state table; it is not saved by SaveBtnStates.

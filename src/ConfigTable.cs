@@ -98,7 +98,7 @@ public class ConfigTable<TYPE, T> : Singleton<T> where TYPE : ConfigRow, new()
             }
             else if (field.FieldType == typeof(float))
             {
-                field.SetValue(obj, float.Parse(value));
+                field.SetValue(obj, float.Parse(value, System.Globalization.CultureInfo.InvariantCulture));
             }
             else if (field.FieldType == typeof(bool))
             {

@@ -38,14 +38,8 @@ public class DestroyByTime : MonoBehaviour
                 animationClip = component.GetClip(base.gameObject.name);
             }
 
-            // If an Animation component has no clip, returning here means no destroy is ever
-            // scheduled.
-            if (!animationClip)
-            {
-                return;
-            }
-
-            if (delayTime < animationClip.length)
+            // An Animation component with no clip adds nothing to the delay.
+            if ((bool)animationClip && delayTime < animationClip.length)
             {
                 delayTime = animationClip.length;
             }

@@ -65,4 +65,12 @@ public class DiskAssetBundleLoader : MonoBehaviour
     {
 
     }
+
+    /// <summary>
+    /// Releases the bundles loaded above (their instances stay), so the scene can load them again.
+    /// </summary>
+    void OnDestroy()
+    {
+        AssetBundle.UnloadAllAssetBundles(false);
+    }
 }

@@ -40,11 +40,11 @@ public class StateFlags
     }
 
     /// <summary>
-    /// XOR flips each given bit, so clearing a bit that is not set turns it on.
+    /// Turns each given bit off; a bit that is not set stays off.
     /// </summary>
     public static void Clear(int state)
     {
-        stateFlag ^= state;
+        stateFlag &= ~state;
     }
 
     public static bool IsEmpty

@@ -46,15 +46,16 @@ public class Main : MonoBehaviour
     }
 
     /// <summary>
-    /// Handlers fire once on the next click and are then cleared, so a subscriber must re-add
-    /// itself to run again.
+    /// Handlers fire once on the next click and are cleared before they run, so a subscriber that
+    /// re-adds itself runs again on the click after.
     /// </summary>
     private void InvokeOnce()
     {
         if (null != GlobalOnce)
         {
-            GlobalOnce();
+            var handlers = GlobalOnce;
             GlobalOnce = null;
+            handlers();
         }
     }
     

@@ -63,7 +63,7 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
         }
         if (_messageCOs != null && _msgPlayingIndex > _messageCOs.Length - 1)
         {
-            _messageCOs = null;
+            _isFinished = true;
             return;
         }
         txtMsg.text = "";
@@ -99,10 +99,11 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
             fullNamePath = PuzzleUtil.CleanKey(targetLabel);
         }
 
-        if (!dicStartMessageIdx.TryGetValue(fullNamePath, out _msgPlayingIndex))
+        if (!dicStartMessageIdx.TryGetValue(fullNamePath, out int startIndex))
         {
             return;
         }
+        _msgPlayingIndex = startIndex;
 
         Open(true);
         _isFinished = false;

@@ -23,18 +23,10 @@ public class NavPanelCtrl : ProjBasePanelCtrl
     {
         _currPanel = panel;
         EventUtil.ShowObject(gameObject);
-        if (_currPanel.PreviousPanel != null)
-        {
-            btnGotoPre.gameObject.SetActive(true);
-        }
-        if (_currPanel.Next != null)
-        {
-            btnGotoNext.gameObject.SetActive(true);
-        }
-        if (_currPanel.Parent != null)
-        {
-            btnGotoParent.gameObject.SetActive(true);
-        }
+        // Each button shows only where the panel has somewhere to go, and hides where it has not.
+        btnGotoPre.gameObject.SetActive(_currPanel.PreviousPanel != null);
+        btnGotoNext.gameObject.SetActive(_currPanel.Next != null);
+        btnGotoParent.gameObject.SetActive(_currPanel.Parent != null);
     }
 
     public override void Close(bool isAct = true, bool isDestroy = false)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using DG.Tweening;
 
 using UnityEngine;
@@ -23,10 +24,10 @@ public class PanelTweenCtrl : Singleton<PanelTweenCtrl>
             go = arr[0].Trim();
             var arrPos = arr[1].Split(',');
             pos = new float[] {
-                int.Parse(arrPos[0].Trim()),
-                int.Parse(arrPos[1].Trim()),
+                float.Parse(arrPos[0].Trim(), CultureInfo.InvariantCulture),
+                float.Parse(arrPos[1].Trim(), CultureInfo.InvariantCulture),
             };
-            time = float.Parse(arr[2].Trim());
+            time = float.Parse(arr[2].Trim(), CultureInfo.InvariantCulture);
         }
         if (pos.Length != 2)
         {
@@ -64,11 +65,11 @@ public class PanelTweenCtrl : Singleton<PanelTweenCtrl>
             var arrPos = arr[1].Split(',');
             rotatePos = new float[]
             {
-                int.Parse(arrPos[0].Trim()),
-                int.Parse(arrPos[1].Trim()),
-                int.Parse(arrPos[2].Trim()),
+                float.Parse(arrPos[0].Trim(), CultureInfo.InvariantCulture),
+                float.Parse(arrPos[1].Trim(), CultureInfo.InvariantCulture),
+                float.Parse(arrPos[2].Trim(), CultureInfo.InvariantCulture),
             };
-            time = float.Parse(arr[2].Trim());
+            time = float.Parse(arr[2].Trim(), CultureInfo.InvariantCulture);
         }
         if (rotatePos.Length != 3)
         {
@@ -80,7 +81,7 @@ public class PanelTweenCtrl : Singleton<PanelTweenCtrl>
         }
         Transform tar = self.FindComponent<Transform>(go);
         Vector3 rotate = new Vector3(rotatePos[0], rotatePos[1], rotatePos[2]);
-        Vector3 targetPos = tar.position + rotate;
+        Vector3 targetPos = tar.eulerAngles + rotate;
 
         tar.DORotate(targetPos, time);
     }
@@ -104,10 +105,10 @@ public class PanelTweenCtrl : Singleton<PanelTweenCtrl>
             go = arr[0].Trim();
             var arrPos = arr[1].Split(',');
             scalePos = new float[] {
-                int.Parse(arrPos[0].Trim()),
-                int.Parse(arrPos[1].Trim()),
+                float.Parse(arrPos[0].Trim(), CultureInfo.InvariantCulture),
+                float.Parse(arrPos[1].Trim(), CultureInfo.InvariantCulture),
             };
-            time = float.Parse(arr[2].Trim());
+            time = float.Parse(arr[2].Trim(), CultureInfo.InvariantCulture);
         }
         if (scalePos.Length != 2)
         {
@@ -119,7 +120,7 @@ public class PanelTweenCtrl : Singleton<PanelTweenCtrl>
         }
         Transform tar = self.FindComponent<Transform>(go);
         Vector3 scale = new Vector3(scalePos[0], scalePos[1]);
-        Vector3 targetPos = tar.position + scale;
+        Vector3 targetPos = tar.localScale + scale;
 
         tar.DOScale(targetPos, time);
     }

@@ -28,7 +28,7 @@ public class PopupPanelCtrl : ProjBasePanelCtrl
         string path = itemSpPath;
         Sprite img = Singleton<AssetLoader>.Instance.Load<Sprite>(path);
         if (!img) { return; }
-        bg.sprite = img;
+        itme.sprite = img;
     }
 
     private void BtnCloseOnClick()

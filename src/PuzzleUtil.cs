@@ -69,8 +69,8 @@ public partial class PuzzleUtil
     public static string[] GetItemIds() {
 
         ItemCOData data;
-        // The result is ignored, so a missing item leaves data null and the next line throws.
-        Singleton<ConfigCache>.Instance.TryGetItem(Singleton<ItemUseManager>.Instance.SelectedItem, out data);
+        // No item selected, or one missing from the item table, gives no ids.
+        if (!Singleton<ConfigCache>.Instance.TryGetItem(Singleton<ItemUseManager>.Instance.SelectedItem, out data)) return new string[0];
         return data.RelatedObjects;
     }
     

@@ -506,6 +506,7 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
     {
         ClickLog = "";
         _lLineBtn = null;
+        _RLineBtn = null;
         _linePoints.Clear();
         if (!_lineRenderer)
         {

@@ -16,6 +16,19 @@ public class SceneLoader : Singleton<SceneLoader>
     public void LoadSceneByName(string sceneName, UnityAction callback = null)
     {
         SceneManager.LoadScene(sceneName);
+        MonoLizer.Instance.StartRoutine(WaitForSceneReady(sceneName, callback));
+    }
+    private IEnumerator WaitForSceneReady(string sceneName, UnityAction callback)
+    {
+        // As for the index-based load: tweens are cleared and the caller called back once the
+        // scene of that name is active.
+        while (SceneManager.GetActiveScene().name != sceneName)
+        {
+            yield return null;
+        }
+        DOTween.Clear(); //销毁所有DOTween
+
+        callback?.Invoke();
     }
 
     public void LoadSceneByIndex(int sceneIndex, UnityAction callback = null)

@@ -3,6 +3,8 @@ public class ScreenVignette {
 
 	private static int pulseCount;
 
+	private static UnityEngine.Events.UnityAction pulseComplete;
+
 	/// <summary>
 	/// Mesh renderers are brightened through _ColorIntensity, or through _Color via EventUtil.ScaleMaterialColor.
 	/// Sprites get their colour times 5 with alpha forced to 1. Reading .material gives each
@@ -74,7 +76,7 @@ public class ScreenVignette {
 	/// <summary>
 	/// Intensity is (1 - strength) * 0.6, clamped to at least 0.35. Strength 0 gives 0.6; strength
 	/// 0.5 gives 0.3, raised to 0.35. Only the first pulse starts a fade; later pulses raise
-	/// pulseCount so the running fade restarts.
+	/// pulseCount so the running fade restarts. Each pulse's onComplete runs once the fade reaches 0.
 	/// </summary>
 	public static void
 	PulseVignette(float strength, UnityEngine.Events.UnityAction onComplete = null) {
@@ -87,6 +89,7 @@ public class ScreenVignette {
     vignette.intensity.value = value;
 
 		pulseCount++;
+		pulseComplete += onComplete;
 
 		if (pulseCount > 1) {
 			return;
@@ -123,5 +126,11 @@ public class ScreenVignette {
 		pulseCount = 0;
 
 		vignette.intensity.value = 0;
+
+		UnityEngine.Events.UnityAction complete = pulseComplete;
+		pulseComplete = null;
+		if (complete != null) {
+			complete();
+		}
 	}
 }

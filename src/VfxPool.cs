@@ -66,9 +66,12 @@ public class VfxPool {
 			pools[kind] = pool;
 		}
 
-		if (pool.Count > 0) {
+		// A pooled instance destroyed since (with the scene, or with the parent of a destruction
+		// effect) is dropped.
+		while (pool.Count > 0 && !instance) {
 			instance = pool.Dequeue();
-		} else {
+		}
+		if (!instance) {
 			instance = UnityEngine.Object.Instantiate(prefabs[(int)kind]);
 		}
 

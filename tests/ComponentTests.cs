@@ -183,11 +183,14 @@ public class ComponentTests : IDisposable
     public void SceneLoader_ByNameReplacesTheSceneAndFirstSceneReturnsToIndexZero()
     {
         GameObject left = Make("Left behind");
+        Tween tween = KeptTween();
+        bool calledAfterClear = false;
 
-        SceneLoader.Instance.LoadSceneByName("Shop");
+        SceneLoader.Instance.LoadSceneByName("Shop", () => calledAfterClear = !tween.IsPlaying());
         PlayerLoop.Step(Frame);
         Assert.Equal("Shop", SceneManager.GetActiveScene().name);
         Assert.True(left == null);
+        Assert.True(calledAfterClear);
 
         SceneLoader.Instance.LoadFirstScene();
         PlayerLoop.Step(Frame);
@@ -288,6 +291,13 @@ public class ComponentTests : IDisposable
         VfxPlayer.PlayEffect(ScoreEvent.Destruction_Enemy, new Vector3(3, 0, 0), ship.transform);
         Assert.Equal("Destruction_Enemy(Clone)", ship.transform.GetChild(0).name);
         Assert.Equal(new Vector3(3, 0, 0), ship.transform.GetChild(0).position);
+
+        Run(0.7f);                  // recycled, still under the ship, which is then destroyed
+        Object.Destroy(ship);
+        PlayerLoop.Step(Frame);
+        GameObject next = VfxPool.Spawn(ScoreEvent.Destruction_Enemy);
+        made.Add(next);
+        Assert.True(next != null);
     }
 
     [Fact]
@@ -322,16 +332,19 @@ public class ComponentTests : IDisposable
         profile.settings.Add(vignette);
         MainCamera().gameObject.AddComponent<PostProcessVolume>().profile = profile;
 
-        ScreenVignette.PulseVignette(0f);
+        int completed = 0;
+        ScreenVignette.PulseVignette(0f, () => completed++);
         Assert.Equal(0.6f, vignette.intensity.value, 3);
         Run(0.2f);
-        ScreenVignette.PulseVignette(0.5f);   // a second pulse, at the floor of 0.35, restarts the fade
+        ScreenVignette.PulseVignette(0.5f, () => completed++);   // a second pulse, at the floor of 0.35, restarts the fade
         Assert.Equal(0.35f, vignette.intensity.value, 3);
         Run(0.6f);
         Assert.Equal(0.35f, vignette.intensity.value, 3);
+        Assert.Equal(0, completed);
         Run(1.2f);
 
         Assert.Equal(0f, vignette.intensity.value);
+        Assert.Equal(2, completed);
     }
 
     [Fact]
@@ -700,7 +713,7 @@ public class ComponentTests : IDisposable
         WriteFile(Path.Combine(streaming, "dep"), "{\"assets\": {}}");
         WriteFile(Path.Combine(streaming, "capsule"), "{\"assets\": {\"capsule\": {\"name\": \"capsule\"}}}");
         WriteFile(Path.Combine(streaming, "plane.abc"), "{\"assets\": {\"plane\": {\"name\": \"plane\"}, \"quad\": {\"name\": \"quad\"}}}");
-        Make("Bundles", typeof(DiskAssetBundleLoader));
+        GameObject loader = Make("Bundles", typeof(DiskAssetBundleLoader));
 
         PlayerLoop.Step(Frame);
         List<GameObject> clones = new[] { "cube", "capsule", "plane", "quad" }.Select(n => GameObject.Find(n + "(Clone)")).ToList();
@@ -715,6 +728,15 @@ public class ComponentTests : IDisposable
         made.Add(reloaded);
         Assert.NotSame(clones[0], reloaded);
         Assert.Equal(new Vector3(1, 1, 1), reloaded.transform.position);
+
+        Object.Destroy(loader);     // as the scene unloads; a new scene's loader loads the bundles again
+        PlayerLoop.Step(Frame);
+        Make("Bundles", typeof(DiskAssetBundleLoader));
+        PlayerLoop.Step(Frame);
+        List<GameObject> again = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+            .Where(g => g.name.EndsWith("(Clone)")).Except(made.OfType<GameObject>()).ToList();
+        made.AddRange(again);
+        Assert.Contains(again, g => g.name == "capsule(Clone)");
         Assert.DoesNotContain(logs, l => l.type == LogType.Error || l.type == LogType.Exception);
     }
 }

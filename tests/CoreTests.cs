@@ -161,9 +161,16 @@ public class CoreTests
         Assert.Equal(1, first.Count);
         Assert.Equal(2, late.Count);
 
+        var leaving = new Counter();
+        leaving.OnReceive = () => b.RemoveListener(leaving); // unsubscribes during Notify
+        b.Listeners.Insert(b.Listeners.IndexOf(late), leaving);
+        b.Notify(new Notification());
+        Assert.Equal(1, leaving.Count);
+        Assert.Equal(3, late.Count); // the one after it is not skipped
+
         b.ClearListeners();
         b.Notify(new Notification());
-        Assert.Equal(2, late.Count);
+        Assert.Equal(3, late.Count);
     }
 
     // ---------- StateMachine ----------
@@ -443,8 +450,8 @@ public class CoreTests
         }
         finally
         {
-            if (StateFlags.HasFirstFlag != hadFirst) StateFlags.Clear(StateFlags.FlagFirst);
-            if (StateFlags.HasSecondFlag != hadSecond) StateFlags.Clear(StateFlags.FlagSecond);
+            StateFlags.Clear(StateFlags.FlagFirst | StateFlags.FlagSecond);
+            StateFlags.AddFlags((hadFirst ? StateFlags.FlagFirst : 0) | (hadSecond ? StateFlags.FlagSecond : 0));
         }
     }
 

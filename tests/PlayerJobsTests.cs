@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -144,8 +145,9 @@ public class PlayerJobsTests
             "click Stage11/box", "click Stage11/box", "show",
             "click NavPanel/btnGotoNext", "wait 1.1", "show",
             "click NavPanel/btnGotoPre", "wait 1.1", "click Stage11/box", "show",
-            "click NavPanel/btnGotoParent", "wait 1.1", "show");
-        Assert.Equal(new[] { "Stage11", "Stage11", "Stage12", "Stage11", "Stage01" }, s.Take(5).Select(Stages));
+            "click NavPanel/btnGotoParent", "wait 1.1", "show",
+            "click NavPanel/btnGotoNext", "click NavPanel/btnGotoPre", "wait 1.1", "show"); // back before its fade-out ends
+        Assert.Equal(new[] { "Stage11", "Stage11", "Stage12", "Stage11", "Stage01", "Stage01" }, s.Take(6).Select(Stages));
         Assert.Contains("txtTip: Stuck.", s[1]);
         Assert.Contains("txtTip: Pushed.", s[3]); // the box is back in its first state
     }
@@ -353,7 +355,7 @@ public class PlayerJobsTests
         var popup = (PopupPanelCtrl)panels.GetPanelByName("PopupPanel");
         popup.ShowSprite("Sprites/Item/coin");
         Assert.True(popup.IsOpen);
-        Assert.Equal("coin", popup.FindComponent<Image>("bg").sprite.name);
+        Assert.Equal("coin", popup.FindComponent<Image>("item").sprite.name);
 
         ProjBasePanelCtrl s01 = panels.GetPanelByName("Stage01"), s11 = panels.GetPanelByName("Stage11"), s12 = panels.GetPanelByName("Stage12");
         s01.Open();
@@ -386,18 +388,102 @@ public class PlayerJobsTests
         Frame();
         Assert.False(second);
 
-        int calls = 0;
+        int calls = 0, again = 0;
+        Action resubscribing = null;
+        resubscribing = () => { again++; Main.Instance.GlobalOnce += resubscribing; };
         Main.Instance.GlobalOnce += () => calls++;
+        Main.Instance.GlobalOnce += resubscribing;
         Frame();
         Assert.Equal(0, calls);
         Input.Tap(Vector2.zero);
         Frame();
         Input.Tap(Vector2.zero);
         Frame();
+        Main.Instance.GlobalOnce -= resubscribing;
         Assert.Equal(1, calls);
+        Assert.Equal(2, again);
     }
 
     // ---------- the rules these jobs rest on ----------
+
+    [Fact]
+    public void EventBatch_AFractionalWaitInAnyLocale_AndATapAfterAFailBlockThatThrew()
+    {
+        Scene();
+        ButtonActionController.Instance.LoadStateTable(true);
+        PanelManager panels = PanelManager.Instance;
+        ProjBasePanelCtrl s01 = panels.GetPanelByName("Stage01"), s11 = panels.GetPanelByName("Stage11");
+        s11.Close(false);
+        s01.Open(false);
+        Button drawer = s01.FindComponent<Button>("drawer");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma before the fraction
+        try { s01.StartCoroutine(ButtonActionController.Instance.RunActionSequence(drawer, s01, "Wait0.5-GotoStage(Stage11)", null)); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        for (int i = 0; i < 12; i++) Frame();
+        Assert.True(s11.IsOpen);
+
+        s11.Close(false);
+        s01.Open(false);
+        s01.StartCoroutine(ButtonActionController.Instance.RunFailActions("(Hide(no_such_object))", drawer, s01, null)); // throws
+        var tip = panels.GetPanel<TipPanelCtrl>();
+        tip.txtTip.text = "";
+        ButtonActionController.Instance.SetState("Stage01_drawer", 1);
+        drawer.Tap();
+        Assert.Equal("A key!", tip.txtTip.text);
+    }
+
+    [Fact]
+    public void TheBoxTween_MovesTurnsAndScalesItByTheTablesAmounts()
+    {
+        Scene();
+        ButtonActionController.Instance.LoadStateTable(true);
+        ProjBasePanelCtrl s11 = PanelManager.Instance.GetPanelByName("Stage11");
+        s11.Open(false);
+        Transform box = s11.FindComponent<Transform>("box");
+        box.position = new Vector3(300, 200, 0);
+        ButtonActionController.Instance.SetState("Stage11_box", 1);
+        box.GetComponent<Button>().Tap();
+        for (int i = 0; i < 12; i++) Frame();
+        Assert.Equal(new Vector3(300, 220, 0), box.position);
+        Assert.True((box.eulerAngles - new Vector3(0, 0, 15)).magnitude < 0.01f, box.eulerAngles.ToString());
+        Assert.Equal(new Vector3(2, 2, 1), box.localScale);
+    }
+
+    [Fact]
+    public void TheNavBar_ShowsOnlyTheWaysOfItsPanel_AndAnEffectWithNeitherFlagGivesItsButtonsBack()
+    {
+        Scene();
+        PanelManager panels = PanelManager.Instance;
+        var nav = panels.GetPanel<NavPanelCtrl>();
+        nav.Attach(panels.GetPanelByName("Stage01"));
+        nav.Attach(panels.GetPanel<EnterPanelCtrl>()); // a next panel only
+        Assert.Equal(new[] { false, true, false }, new[] { nav.btnGotoPre, nav.btnGotoNext, nav.btnGotoParent }.Select(b => b.gameObject.activeSelf));
+
+        ProjBasePanelCtrl s12 = panels.GetPanelByName("Stage12");
+        s12.Open(false);
+        var effect = new GameObject("effect", typeof(AnimObjCtrl));
+        effect.transform.SetParent(s12.transform, false);
+        Frame();
+        Assert.False(nav.btnGotoNext.interactable);
+        for (int i = 0; i < 23; i++) Frame(); // its delay of 1 s and the 0.1 s margin
+        Assert.True(nav.btnGotoNext.interactable);
+        Assert.True(s12.FindComponent<Button>("chest").interactable);
+        Assert.True(effect != null);
+        UnityEngine.Object.Destroy(effect);
+    }
+
+    [Fact]
+    public void Sound_TwoEffectsAskedForTogether_BothPlay()
+    {
+        Scene();
+        AudioManager.Instance.PlaySe("Audio/SE/right");
+        AudioManager.Instance.PlaySe("Audio/SE/wrong");
+        Frame();
+        var playing = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).ToList();
+        Assert.Contains("right", playing);
+        Assert.Contains("wrong", playing);
+    }
 
     [Fact]
     public void Data_TheTablesAndThePrefabsHoldTogether()
@@ -458,6 +544,7 @@ public class PlayerJobsTests
         string before = string.Join(",", bar.btnItems.Select(b => b.name));
         bar.AddItem("no_such_item", false);
         Assert.Equal(before, string.Join(",", bar.btnItems.Select(b => b.name)));
+        Assert.Empty(PuzzleUtil.GetItemIds()); // a "?" target with no item selected
     }
 
     [Fact]

@@ -400,7 +400,7 @@ namespace UnityEngine
     /// <summary>A bundle file is JSON: "assets" maps names to prefabs, "dependencies" makes it a manifest.</summary>
     public class AssetBundle : Object
     {
-        static readonly HashSet<string> loadedFiles = new HashSet<string>();
+        static readonly Dictionary<string, AssetBundle> loadedFiles = new Dictionary<string, AssetBundle>();
         string file;
         JObject json;
         readonly List<Object> loaded = new List<Object>();
@@ -413,12 +413,12 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
-            if (!loadedFiles.Add(full))
+            if (loadedFiles.ContainsKey(full))
             {
                 Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
                 return null;
             }
-            return new AssetBundle { file = full, json = JObject.Parse(File.ReadAllText(full)), name = Path.GetFileName(path) };
+            return loadedFiles[full] = new AssetBundle { file = full, json = JObject.Parse(File.ReadAllText(full)), name = Path.GetFileName(path) };
         }
 
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
@@ -444,6 +444,11 @@ namespace UnityEngine
             if (unloadAllLoadedObjects) foreach (Object o in loaded) PlayerLoop.DestroyNow(o);
             loadedFiles.Remove(file);
             destroyed = true;
+        }
+
+        public static void UnloadAllAssetBundles(bool unloadAllObjects)
+        {
+            foreach (AssetBundle bundle in loadedFiles.Values.ToList()) bundle.Unload(unloadAllObjects);
         }
     }
 }
