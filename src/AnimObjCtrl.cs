@@ -51,7 +51,7 @@ public class AnimObjCtrl : MonoBehaviour
         var panelCtrl = GetComponentInParent<ProjBasePanelCtrl>();
 
         panelCtrl.DisableButtons();
-        var navCtrl  = Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(EventKind.Message);
+        var navCtrl  = Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(UILayer.Message);
         navCtrl.DisableButtons();
         
     }
@@ -59,7 +59,7 @@ public class AnimObjCtrl : MonoBehaviour
     void DelOpenAction(ProjBasePanelCtrl ctrl) {
 
         ctrl.EnableButtons();
-        var navCtrl = Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(EventKind.Message);
+        var navCtrl = Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(UILayer.Message);
         navCtrl.EnableButtons();
 
     }

@@ -239,7 +239,7 @@ public class BasePanelCtrl : MonoBehaviour {
         Close();
 
         //根据面板基类UI的类型调用单例模式获取面板对象
-        BasePanelCtrl panel = PanelManager.Instance.GetPanel<T>(EventKind.Message);
+        BasePanelCtrl panel = PanelManager.Instance.GetPanel<T>(UILayer.Message);
         //设置面板对象的显示
         panel.Open(true);
     }
@@ -249,7 +249,7 @@ public class BasePanelCtrl : MonoBehaviour {
         Close();
 
         //根据面板名称获取面板对象
-        BasePanelCtrl panel = PanelManager.Instance.GetPanelByName(panelName, EventKind.Message);
+        BasePanelCtrl panel = PanelManager.Instance.GetPanelByName(panelName, UILayer.Message);
         //设置面板对象的显示
         panel.Open(true);
     }

@@ -229,11 +229,11 @@ public class ButtonActionController : Singleton<ButtonActionController>
         {
             if (StateFlags.IsEmpty)
             {
-                Singleton<PanelManager>.Instance.GetPanel<MessagePanelCtrl>(EventKind.Message).GotoPlot(answer.PlotId, command.Replace("GotoPlot", ""));
+                Singleton<PanelManager>.Instance.GetPanel<MessagePanelCtrl>(UILayer.Message).GotoPlot(answer.PlotId, command.Replace("GotoPlot", ""));
             }
             else
             {
-                Singleton<PanelManager>.Instance.GetPanel<MessagePanelCtrl>(EventKind.Message).GotoPlot(command.Replace("GotoPlot", ""));
+                Singleton<PanelManager>.Instance.GetPanel<MessagePanelCtrl>(UILayer.Message).GotoPlot(command.Replace("GotoPlot", ""));
             }
         }
         else if (command.StartsWith("GetItem"))
@@ -404,7 +404,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
         {
             textTitle = PuzzleUtil.CleanKey(msg);
         }
-        Singleton<PanelManager>.Instance.GetPanelByName(textTitle, EventKind.Message).Open(true);
+        Singleton<PanelManager>.Instance.GetPanelByName(textTitle, UILayer.Message).Open(true);
     }
     public void GotoStage(ProjBasePanelCtrl basePanel, string targetId)
     {
@@ -412,7 +412,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
         // shown.
         basePanel.Close(true, false);
         var id = PuzzleUtil.CleanKey(targetId);
-        Singleton<PanelManager>.Instance.GetPanelByName(id, EventKind.Message).Open(true);
+        Singleton<PanelManager>.Instance.GetPanelByName(id, UILayer.Message).Open(true);
     }
     #endregion
 
@@ -614,7 +614,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
         {
             showText = PuzzleUtil.CleanKey(msg).Trim();
         }
-        Singleton<PanelManager>.Instance.GetPanel<TipPanelCtrl>(EventKind.Message).ShowTip(showText);
+        Singleton<PanelManager>.Instance.GetPanel<TipPanelCtrl>(UILayer.Message).ShowTip(showText);
     }
 
 

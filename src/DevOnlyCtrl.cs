@@ -21,7 +21,7 @@ public class DevOnlyCtrl : ProjBasePanelCtrl {
         FindComponent<Button>("btnGotoEnd").onClick.AddListener(() =>
         {
             // Jumps the message panel straight to the "(Ending)" label.
-            Singleton<PanelManager>.Instance.GetPanel<MessagePanelCtrl>(EventKind.Message)
+            Singleton<PanelManager>.Instance.GetPanel<MessagePanelCtrl>(UILayer.Message)
                 .GotoPlot("(Ending)");
         });
         

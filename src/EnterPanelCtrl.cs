@@ -64,7 +64,7 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 			return;
         }
 
-		ContinuePanelCtrl panel = Singleton<PanelManager>.Instance.GetPanel<ContinuePanelCtrl>(EventKind.Message);
+		ContinuePanelCtrl panel = Singleton<PanelManager>.Instance.GetPanel<ContinuePanelCtrl>(UILayer.Message);
 		panel.Show(textContinueConfirm, delegate
 		{
 			// Both answers close the dialog first. Only the confirm path clears the save and
@@ -122,8 +122,8 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 		Singleton<ButtonActionController>.Instance.LoadStateTable(false);
 		Next.Open(true);
 
-		Singleton<PanelManager>.Instance.GetPanel<MessagePanelCtrl>(EventKind.Message).GotoPlot("Opening", string.Empty);
-		Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(EventKind.Message).Open(true);
+		Singleton<PanelManager>.Instance.GetPanel<MessagePanelCtrl>(UILayer.Message).GotoPlot("Opening", string.Empty);
+		Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(UILayer.Message).Open(true);
 	}
 
 	/// <summary>
@@ -139,17 +139,17 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 
 		Singleton<ButtonActionController>.Instance.LoadStateTable(true);
 
-		Singleton<PanelManager>.Instance.GetPanelByName(stageID, EventKind.Message).Open(true);
-		ItemPanelCtrl pnCtrl = Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(EventKind.Message);
+		Singleton<PanelManager>.Instance.GetPanelByName(stageID, UILayer.Message).Open(true);
+		ItemPanelCtrl pnCtrl = Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(UILayer.Message);
 		pnCtrl.Open(true);
 		pnCtrl.ReloadItems();
 		foreach (string stageName in ProgressData.GetChangedObjs().Keys)
 		{
-			Singleton<PanelManager>.Instance.GetPanelByName(stageName, EventKind.Message).ApplyPanelState();
+			Singleton<PanelManager>.Instance.GetPanelByName(stageName, UILayer.Message).ApplyPanelState();
 		}
 		foreach (PuzzleCOData puzzle in Singleton<ConfigCache>.Instance.GetPuzzles().Values)
 		{
-			ProjBasePanelCtrl pzlPanel = Singleton<PanelManager>.Instance.GetPanelByName(puzzle.PanelName, EventKind.Message);
+			ProjBasePanelCtrl pzlPanel = Singleton<PanelManager>.Instance.GetPanelByName(puzzle.PanelName, UILayer.Message);
 			// Puzzle config may name panels that are missing or of another type; only puzzle
 			// panels have their state reapplied.
 			if (pzlPanel != null && (object)pzlPanel is BasePzlPanelCtrl)

@@ -65,7 +65,7 @@ public class ItemPanelCtrl : ProjBasePanelCtrl
         }
         if (times >= 2)
         {
-            Singleton<PanelManager>.Instance.GetPanel<ItemInfoPanelCtrl>(EventKind.Message).ShowItemInfoPanel(item.name);
+            Singleton<PanelManager>.Instance.GetPanel<ItemInfoPanelCtrl>(UILayer.Message).ShowItemInfoPanel(item.name);
         }
     }
 

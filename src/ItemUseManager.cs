@@ -45,7 +45,7 @@ public class ItemUseManager : Singleton<ItemUseManager>
         {
             btnName = PuzzleUtil.CleanKey(fullNamePath);
         }
-        Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(EventKind.Message).AddItem(btnName, false);
+        Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(UILayer.Message).AddItem(btnName, false);
         ProgressData.AddItem(btnName);
     }
 
@@ -76,9 +76,9 @@ public class ItemUseManager : Singleton<ItemUseManager>
             puzzleFileName = arr[3];
         }
         Trim(goTo);
-        var itemPanelCtrl = Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(EventKind.Message);
+        var itemPanelCtrl = Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(UILayer.Message);
         var item = itemPanelCtrl.GetSelectedItemName();
-        var tipPanelCtrl = Singleton<PanelManager>.Instance.GetPanel<TipPanelCtrl>(EventKind.Message);
+        var tipPanelCtrl = Singleton<PanelManager>.Instance.GetPanel<TipPanelCtrl>(UILayer.Message);
         if (string.IsNullOrEmpty(item))
         {
             tipPanelCtrl.ShowTip(itemTips);

@@ -33,7 +33,7 @@ public class Main : MonoBehaviour
     {
         SingletonMono<InterstitialAdMgr>.Instance.LoadExpressInterstitialAd();
         SingletonMono<RewardAdsMgr>.Instance.LoadRewardAd();
-        Singleton<PanelManager>.Instance.GetPanel<EnterPanelCtrl>(EventKind.Message).Open(true);
+        Singleton<PanelManager>.Instance.GetPanel<EnterPanelCtrl>(UILayer.Message).Open(true);
     }
     
 

@@ -74,11 +74,11 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
             Close(false, false);
             if (_isEndingOrStartLabel == LabelEnding)
             {
-                Singleton<PanelManager>.Instance.GetPanelByName(ProgressData.GetLastStage(), EventKind.Message).Close(true, false);
-                Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(EventKind.Message).Close(true, false);
-                Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(EventKind.Message).Close(true, false);
+                Singleton<PanelManager>.Instance.GetPanelByName(ProgressData.GetLastStage(), UILayer.Message).Close(true, false);
+                Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(UILayer.Message).Close(true, false);
+                Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(UILayer.Message).Close(true, false);
                 ProgressData.ClearProgress();
-                Singleton<PanelManager>.Instance.GetPanel<EnterPanelCtrl>(EventKind.Message).Open(true);
+                Singleton<PanelManager>.Instance.GetPanel<EnterPanelCtrl>(UILayer.Message).Open(true);
             }
             return;
         }

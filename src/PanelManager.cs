@@ -10,7 +10,7 @@ public class PanelManager : Singleton<PanelManager> {
     /// <summary>存储已注册的面板类</summary>
     private Dictionary<string, ProjBasePanelCtrl> panelDic = new Dictionary<string, ProjBasePanelCtrl>();
     /// <summary>存储各UI层的父物体</summary>
-    private Dictionary<EventKind, GameObject> layerGoDic = new Dictionary<EventKind, GameObject>();
+    private Dictionary<UILayer, GameObject> layerGoDic = new Dictionary<UILayer, GameObject>();
 
     /// <summary>
     /// Init runs here and again from Instance; the isInit guard keeps the second call from adding
@@ -52,10 +52,10 @@ public class PanelManager : Singleton<PanelManager> {
     private void InitLayerGO() {
         // UiRoot needs direct children named after each layer, such as "Touch" and "Normal", or
         // Find returns null and this throws.
-        layerGoDic.Add(EventKind.Touch, UiRoot.Find(EventKind.Touch.ToString()).gameObject);
-        layerGoDic.Add(EventKind.Normal, UiRoot.Find(EventKind.Normal.ToString()).gameObject);
-        layerGoDic.Add(EventKind.Popup, UiRoot.Find(EventKind.Popup.ToString()).gameObject);
-        layerGoDic.Add(EventKind.Message, UiRoot.Find(EventKind.Message.ToString()).gameObject);
+        layerGoDic.Add(UILayer.Touch, UiRoot.Find(UILayer.Touch.ToString()).gameObject);
+        layerGoDic.Add(UILayer.Normal, UiRoot.Find(UILayer.Normal.ToString()).gameObject);
+        layerGoDic.Add(UILayer.Popup, UiRoot.Find(UILayer.Popup.ToString()).gameObject);
+        layerGoDic.Add(UILayer.Message, UiRoot.Find(UILayer.Message.ToString()).gameObject);
     }
 
     public static PanelKind ParsePanelName(string enumName) {
@@ -64,7 +64,7 @@ public class PanelManager : Singleton<PanelManager> {
     }
 
     /// <summary>根据面板的名称创建面板</summary>
-    public ProjBasePanelCtrl GetPanelByName(string panelName, EventKind layer = EventKind.Message) {
+    public ProjBasePanelCtrl GetPanelByName(string panelName, UILayer layer = UILayer.Message) {
         if (string.IsNullOrEmpty(panelName)) {
             return null;
         }
@@ -83,14 +83,14 @@ public class PanelManager : Singleton<PanelManager> {
     }
 
     /// <summary>获取面板对象(用泛型指定面板是什么类型)</summary>
-    public T GetPanel<T>(EventKind layer = EventKind.Message) where T : ProjBasePanelCtrl {
+    public T GetPanel<T>(UILayer layer = UILayer.Message) where T : ProjBasePanelCtrl {
         string panelName = BasePanelCtrl.GetPanelName<T>();
         return GetPanelByName(panelName, layer) as T;
     }
 
     /// <summary>关闭面板</summary>
     public void ClosePanel(string panelName, bool isFade = false) {
-        var panel = GetPanelByName(panelName, EventKind.Message);
+        var panel = GetPanelByName(panelName, UILayer.Message);
         // If the panel is not registered, this loads it first. A failed load returns null, and the
         // call then throws.
         panel.Close(isFade, false);
@@ -99,7 +99,7 @@ public class PanelManager : Singleton<PanelManager> {
     /// <summary>在指定图层下加载预制体</summary>
     /// <param name="layer">显示在该图层父物体下</param>
     /// <param name="objName"></param>
-    public GameObject LoadPanelInLayer(string objName, EventKind layer) {
+    public GameObject LoadPanelInLayer(string objName, UILayer layer) {
         return LoadPrefab(objName, layerGoDic[layer].transform);
     }
 
@@ -125,11 +125,11 @@ public class PanelManager : Singleton<PanelManager> {
 
     /// <summary>清理某个UI层</summary>
     /// <param name="layer"></param>
-    public void ClearLayer(EventKind layer) {
+    public void ClearLayer(UILayer layer) {
         EventUtil.DestroyChildren(layerGoDic[layer]);
     }
 
-    public GameObject ClearAndLoad(string objName, EventKind layer) {
+    public GameObject ClearAndLoad(string objName, UILayer layer) {
         ClearLayer(layer);
         return LoadPanelInLayer(objName, layer);
     }

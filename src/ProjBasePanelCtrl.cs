@@ -82,9 +82,9 @@ public class ProjBasePanelCtrl : BasePanelCtrl
 
         if (panelData != null)
         {
-            PreviousPanel = Singleton<PanelManager>.Instance.GetPanelByName(panelData.PrePanel, EventKind.Message);
-            Next = Singleton<PanelManager>.Instance.GetPanelByName(panelData.NextPanel, EventKind.Message);
-            Parent = Singleton<PanelManager>.Instance.GetPanelByName(panelData.ParentPanel, EventKind.Message);
+            PreviousPanel = Singleton<PanelManager>.Instance.GetPanelByName(panelData.PrePanel, UILayer.Message);
+            Next = Singleton<PanelManager>.Instance.GetPanelByName(panelData.NextPanel, UILayer.Message);
+            Parent = Singleton<PanelManager>.Instance.GetPanelByName(panelData.ParentPanel, UILayer.Message);
         }
 
         navigationReady = true;

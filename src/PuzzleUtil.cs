@@ -32,7 +32,7 @@ public partial class PuzzleUtil
           }
           
           var sides = panelName.Split('.');
-          outPanelCtrl = Singleton<PanelManager>.Instance.GetPanelByName(sides[0], EventKind.Message);
+          outPanelCtrl = Singleton<PanelManager>.Instance.GetPanelByName(sides[0], UILayer.Message);
           transAtion = outPanelCtrl.FindComponent<Transform>( sides[1]);
  
    }

@@ -488,7 +488,7 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
             var puzzleBtnName = item.PanelName + "_" + item.BtnName;
             var puzzleInitVal = item.InitValue;
             SetBtnValue(puzzleBtnName, puzzleInitVal);
-            PuzzleUtil.ApplyButtonState(Singleton<PanelManager>.Instance.GetPanelByName(item.PanelName, EventKind.Message).FindComponent<Button>(item.BtnName), puzzleInitVal, item.ValueRange, item.SpriteDir, item.Sprites, "");
+            PuzzleUtil.ApplyButtonState(Singleton<PanelManager>.Instance.GetPanelByName(item.PanelName, UILayer.Message).FindComponent<Button>(item.BtnName), puzzleInitVal, item.ValueRange, item.SpriteDir, item.Sprites, "");
         }
     }
 
@@ -538,7 +538,7 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
 
     private void ShowTipPanel(string itemTips, string tipResources)
     {
-        Singleton<PanelManager>.Instance.GetPanel<TipPanelCtrl>(EventKind.Message).ShowTip(itemTips);
+        Singleton<PanelManager>.Instance.GetPanel<TipPanelCtrl>(UILayer.Message).ShowTip(itemTips);
         Singleton<AudioManager>.Instance.PlaySe(tipResources);
     }
     #endregion

@@ -2,7 +2,7 @@
 /// Pairs an effect kind with its prefab and a duration.
 /// </summary>
 public class VfxConfig {
-	public ScoreEvent Kind;
+	public VfxKind Kind;
 
 	public float Duration;
 

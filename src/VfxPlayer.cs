@@ -4,11 +4,11 @@ public class VfxPlayer {
 	/// After every particle system stops, onFinished runs and then the effect returns to the pool.
 	/// </summary>
 	public static void
-	PlayEffect(ScoreEvent kind, UnityEngine.Vector3 position, UnityEngine.Transform parent = null, UnityEngine.Events.
+	PlayEffect(VfxKind kind, UnityEngine.Vector3 position, UnityEngine.Transform parent = null, UnityEngine.Events.
 		UnityAction onStart = null, UnityEngine.Events.UnityAction onFinished = null) {
 		UnityEngine.GameObject effect = VfxPool.Spawn(kind);
 
-		if (kind == ScoreEvent.Destruction_Enemy || kind == ScoreEvent.Destruction_Player) {
+		if (kind == VfxKind.Destruction_Enemy || kind == VfxKind.Destruction_Player) {
 			effect.transform.parent = parent;
 		}
 
@@ -24,7 +24,7 @@ public class VfxPlayer {
 	/// as long as the longest one. Systems that are destroyed or not playing are skipped.
 	/// </summary>
 	private static System.Collections.IEnumerator
-	WaitAndRecycleRoutine(ScoreEvent kind, UnityEngine.GameObject root, UnityEngine.Events.UnityAction onFinished = null) {
+	WaitAndRecycleRoutine(VfxKind kind, UnityEngine.GameObject root, UnityEngine.Events.UnityAction onFinished = null) {
 		UnityEngine.ParticleSystem[] systems = root.GetComponentsInChildren<UnityEngine.ParticleSystem>
 			(true);
 

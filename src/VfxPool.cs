@@ -1,13 +1,13 @@
 public class VfxPool {
 	private static UnityEngine.GameObject[] prefabs;
 
-	private static System.Collections.Generic.Dictionary<ScoreEvent
+	private static System.Collections.Generic.Dictionary<VfxKind
 , System.Collections.Generic.Queue<UnityEngine.GameObject>> pools =
 		new System.Collections.Generic.
-		Dictionary<ScoreEvent, System.Collections.Generic.Queue<UnityEngine.GameObject>>();
+		Dictionary<VfxKind, System.Collections.Generic.Queue<UnityEngine.GameObject>>();
 
 	/// <summary>
-	/// Each prefab goes in the slot of the ScoreEvent whose name equals the prefab name. The array
+	/// Each prefab goes in the slot of the VfxKind whose name equals the prefab name. The array
 	/// is sized by the loaded count, so every matched value must be below that count. Looping is
 	/// switched off on all particle systems, inactive ones included, so playback ends and recycling
 	/// can happen.
@@ -28,8 +28,8 @@ public class VfxPool {
 				main.loop = false;
 			}
 
-			ScoreEvent kind;
-			System.Enum.TryParse<ScoreEvent>(prefab.name, out kind);
+			VfxKind kind;
+			System.Enum.TryParse<VfxKind>(prefab.name, out kind);
 			prefabs[(int)kind] = prefab;
 		}
 	}
@@ -51,7 +51,7 @@ public class VfxPool {
 	/// position and play them.
 	/// </summary>
 	public static UnityEngine.GameObject
-	Spawn(ScoreEvent kind) {
+	Spawn(VfxKind kind) {
 		if (prefabs == null) {
 			LoadPrefabs();
       UnityEngine.SceneManagement.SceneManager.sceneUnloaded += OnSceneUnloaded;
@@ -83,7 +83,7 @@ public class VfxPool {
 	/// KeyNotFoundException.
 	/// </summary>
 	public static void
-	Recycle(ScoreEvent kind, UnityEngine.GameObject instance) {
+	Recycle(VfxKind kind, UnityEngine.GameObject instance) {
     pools[kind].Enqueue(instance);
 	}
 }

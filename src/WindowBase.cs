@@ -6,7 +6,7 @@ public class WindowBase {
 
     protected void Open(string panelName) {
         // Loads the prefab by the given name into the Normal layer.
-        panelObject = PanelManager.Instance.LoadPanelInLayer(panelName, EventKind.Normal);
+        panelObject = PanelManager.Instance.LoadPanelInLayer(panelName, UILayer.Normal);
 
         // A close button named "btnClose" is optional, and windows without one must be closed in
         // code.

@@ -151,7 +151,7 @@ public class ComponentTests : IDisposable
     {
         AssetLoader loader = AssetLoader.Instance;
         GameObject prefab = loader.Load<GameObject>("Prefabs/VFX/Hit");
-        Assert.Equal(Enum.GetNames(typeof(ScoreEvent)).OrderBy(n => n), loader.LoadAll<GameObject>("Prefabs/VFX").Select(p => p.name));
+        Assert.Equal(Enum.GetNames(typeof(VfxKind)).OrderBy(n => n), loader.LoadAll<GameObject>("Prefabs/VFX").Select(p => p.name));
 
         GameObject spawned = loader.Spawn("Prefabs/VFX/Hit");
         made.Add(spawned);
@@ -273,7 +273,7 @@ public class ComponentTests : IDisposable
         bool started = false;
         int finished = 0;
 
-        VfxPlayer.PlayEffect(ScoreEvent.Hit, new Vector3(1, 2, 0), null, () => started = true, () => finished++);
+        VfxPlayer.PlayEffect(VfxKind.Hit, new Vector3(1, 2, 0), null, () => started = true, () => finished++);
         ParticleSystem effect = Object.FindObjectsOfType<ParticleSystem>().Last(p => p.name == "Hit(Clone)" && p.isPlaying);
         Assert.True(started);
         Assert.Equal(new Vector3(1, 2, 0), effect.transform.position);
@@ -283,19 +283,19 @@ public class ComponentTests : IDisposable
 
         Assert.Equal(1, finished);
         Assert.False(effect.isPlaying);
-        GameObject again = VfxPool.Spawn(ScoreEvent.Hit);
+        GameObject again = VfxPool.Spawn(VfxKind.Hit);
         made.Add(again);
         Assert.Same(effect.gameObject, again);
 
         GameObject ship = Make("Enemy");
-        VfxPlayer.PlayEffect(ScoreEvent.Destruction_Enemy, new Vector3(3, 0, 0), ship.transform);
+        VfxPlayer.PlayEffect(VfxKind.Destruction_Enemy, new Vector3(3, 0, 0), ship.transform);
         Assert.Equal("Destruction_Enemy(Clone)", ship.transform.GetChild(0).name);
         Assert.Equal(new Vector3(3, 0, 0), ship.transform.GetChild(0).position);
 
         Run(0.7f);                  // recycled, still under the ship, which is then destroyed
         Object.Destroy(ship);
         PlayerLoop.Step(Frame);
-        GameObject next = VfxPool.Spawn(ScoreEvent.Destruction_Enemy);
+        GameObject next = VfxPool.Spawn(VfxKind.Destruction_Enemy);
         made.Add(next);
         Assert.True(next != null);
     }
@@ -680,7 +680,7 @@ public class ComponentTests : IDisposable
         EngineBootstrapper.Instance.Init();
 
         Assert.Single(Object.FindObjectsOfType<GameEngine>());
-        GameObject panel = PanelManager.Instance.LoadPanelInLayer("Prefabs/VFX/Hit", EventKind.Popup);
+        GameObject panel = PanelManager.Instance.LoadPanelInLayer("Prefabs/VFX/Hit", UILayer.Popup);
         made.Add(panel);
         Assert.Same(root.Find("Popup"), panel.transform.parent);
     }

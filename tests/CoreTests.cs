@@ -205,7 +205,7 @@ public class CoreTests
         Assert.Equal(new[] { "other.Tick" }, calls);
     }
 
-    // ---------- EventBus with EcentCenterDemo ----------
+    // ---------- EventBus with EventCenterDemo ----------
 
     private static List<Delegate> PlayerDeadHandlers()
     {
@@ -218,7 +218,7 @@ public class CoreTests
     public void EventBus_DeliversPlayerDeadToTheDemo_UntilItIsDestroyed()
     {
         const string plainMsg = "- Player Dead msg received - ";
-        Type somePlayerType = typeof(EcentCenterDemo).Assembly.GetType("SomePlayer", true);
+        Type somePlayerType = typeof(EventCenterDemo).Assembly.GetType("SomePlayer", true);
         MethodInfo decreaseHealth = somePlayerType.GetMethod("DecreaseHealth", BindingFlags.Instance | BindingFlags.NonPublic);
         string heroName = "Hero_" + Guid.NewGuid().ToString("N");
         string heroMsg = heroName + plainMsg;
@@ -231,9 +231,9 @@ public class CoreTests
         var heroGo = new GameObject(heroName);
         try
         {
-            int othersPlain = PlayerDeadHandlers().Count(d => d.Method.Name == "Test0");
-            int othersTyped = PlayerDeadHandlers().Count(d => d.Method.Name == "Test1");
-            var demo = demoGo.AddComponent<EcentCenterDemo>();
+            int othersPlain = PlayerDeadHandlers().Count(d => d.Method.Name == "OnPlayerDead");
+            int othersTyped = PlayerDeadHandlers().Count(d => d.Method.Name == "OnSomePlayerDead");
+            var demo = demoGo.AddComponent<EventCenterDemo>();
             Component hero = heroGo.AddComponent(somePlayerType);
             Assert.DoesNotContain(PlayerDeadHandlers(), d => d.Target == (object)demo);
 

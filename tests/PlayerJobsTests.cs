@@ -379,12 +379,12 @@ public class PlayerJobsTests
         Assert.False(child);
         Assert.False(replaced);
 
-        GameObject first = panels.ClearAndLoad("Prefabs/UI/ads", EventKind.Popup);
-        GameObject second = panels.ClearAndLoad("Prefabs/UI/ads", EventKind.Popup);
+        GameObject first = panels.ClearAndLoad("Prefabs/UI/ads", UILayer.Popup);
+        GameObject second = panels.ClearAndLoad("Prefabs/UI/ads", UILayer.Popup);
         Frame();
         Assert.False(first);
         Assert.Equal(new[] { second.transform }, second.transform.parent.Cast<Transform>());
-        panels.ClearLayer(EventKind.Popup);
+        panels.ClearLayer(UILayer.Popup);
         Frame();
         Assert.False(second);
 
@@ -493,7 +493,7 @@ public class PlayerJobsTests
         Assert.Equal("DevOnly", BasePanelCtrl.GetPanelName<DevOnlyCtrl>()); // a prefab is its Ctrl class less "Ctrl"
         foreach (PanelCOData row in ConfigCache.Instance.GetPanels().Values.Where(p => p.PanelName.StartsWith("Stage")))
             foreach (string link in new[] { row.PrePanel, row.NextPanel, row.ParentPanel })
-                Assert.True(panels.GetPanelByName(link) is BaseStagePanelCtrl1, row.PanelName + " -> " + link);
+                Assert.True(panels.GetPanelByName(link) is BaseStagePanelCtrl, row.PanelName + " -> " + link);
         Assert.Equal("Stage01", panels.GetPanel<EnterPanelCtrl>().Next.name);
         foreach (ResponseCOData row in Resources.Load<ResponseCO>("Config/ResponseCO").dataArray)
         {

@@ -2,9 +2,9 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// 游戏状态类型
+/// 特效类型
 /// </summary>
-public enum ScoreEvent
+public enum VfxKind
 {
     /// <summary>
     /// 命中

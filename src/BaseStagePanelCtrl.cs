@@ -1,7 +1,7 @@
 /// <summary>
 /// 所有 Stage 界面的基类
 /// </summary>
-public class BaseStagePanelCtrl1 : ProjBasePanelCtrl
+public class BaseStagePanelCtrl : ProjBasePanelCtrl
 {
     /// <summary>
     /// Stage base: attaches the nav bar and records the last stage opened; on close it restores the
@@ -11,7 +11,7 @@ public class BaseStagePanelCtrl1 : ProjBasePanelCtrl
     {
         string stageId = gameObject.name;
         base.Open(a);
-        Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(EventKind.Message).Attach(this);
+        Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(UILayer.Message).Attach(this);
         // Saved as the last stage only after the open succeeds.
         ProgressData.SetLastStage(stageId);
     }
@@ -24,46 +24,46 @@ public class BaseStagePanelCtrl1 : ProjBasePanelCtrl
     }
 }
 
-public class Stage01Ctrl : BaseStagePanelCtrl1
+public class Stage01Ctrl : BaseStagePanelCtrl
 {
 }
 
-public class Stage11Ctrl : BaseStagePanelCtrl1
+public class Stage11Ctrl : BaseStagePanelCtrl
 {
 }
 
-public class Stage12Ctrl : BaseStagePanelCtrl1
+public class Stage12Ctrl : BaseStagePanelCtrl
 {
 }
 
-public class Stage13Ctrl : BaseStagePanelCtrl1
+public class Stage13Ctrl : BaseStagePanelCtrl
 {
 }
 
-public class Stage21Ctrl : BaseStagePanelCtrl1
+public class Stage21Ctrl : BaseStagePanelCtrl
 {
 }
 
-public class Stage22Ctrl : BaseStagePanelCtrl1
+public class Stage22Ctrl : BaseStagePanelCtrl
 {
 }
 
-public class Stage23Ctrl : BaseStagePanelCtrl1
+public class Stage23Ctrl : BaseStagePanelCtrl
 {
 }
 
-public class Stage31Ctrl : BaseStagePanelCtrl1
+public class Stage31Ctrl : BaseStagePanelCtrl
 {
 }
 
-public class Stage32Ctrl : BaseStagePanelCtrl1
+public class Stage32Ctrl : BaseStagePanelCtrl
 {
 }
 
-public class Stage33Ctrl : BaseStagePanelCtrl1
+public class Stage33Ctrl : BaseStagePanelCtrl
 {
 }
 
-public class Stage34Ctrl : BaseStagePanelCtrl1
+public class Stage34Ctrl : BaseStagePanelCtrl
 {
 }

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// 弹框UI层（Popup）		弹框页面UI
 /// 消息UI层（Message）		所有消息弹框UI
 /// </summary>
-public enum EventKind
+public enum UILayer
 {
     /// <summary>
     /// 底层UI（Scene）	场景UI

@@ -1,22 +1,22 @@
 using UnityEngine;
 
-public class EcentCenterDemo : MonoBehaviour
+public class EventCenterDemo : MonoBehaviour
 {
     /// <summary>
     /// Registers the parameterless and SomePlayer handlers under the same event.
     /// </summary>
     private void Start()
     {
-        EventBus.AddListener(GameEvent.PlayerDead, Test0);
-        EventBus.AddListener<SomePlayer>(GameEvent.PlayerDead, Test1);
+        EventBus.AddListener(GameEvent.PlayerDead, OnPlayerDead);
+        EventBus.AddListener<SomePlayer>(GameEvent.PlayerDead, OnSomePlayerDead);
     }
 
-    private void Test0()
+    private void OnPlayerDead()
     {
         Debug.Log("- Player Dead msg received - ");
     }
 
-    private void Test1(SomePlayer player)
+    private void OnSomePlayerDead(SomePlayer player)
     {
         Debug.Log(player.name + "- Player Dead msg received - ");
     }
@@ -26,8 +26,8 @@ public class EcentCenterDemo : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
-        EventBus.RemoveListener(GameEvent.PlayerDead, Test0);
-        EventBus.RemoveListener<SomePlayer>(GameEvent.PlayerDead, Test1);
+        EventBus.RemoveListener(GameEvent.PlayerDead, OnPlayerDead);
+        EventBus.RemoveListener<SomePlayer>(GameEvent.PlayerDead, OnSomePlayerDead);
     }
 }
 
