@@ -125,7 +125,7 @@ public class AnimObjCtrl : MonoBehaviour
         CoroutineUtil.InvokeAfterDelay(delayTime,()=> {
 
             // Both names are captured now, because obj may be destroyed by the time this runs.
-            ProgressData.SetChangedObj(panelName_, panelName, "1");
+            ProgressData.SetChangedObj(panelName_, panelName, StateCodes.Destroyed);
             DelOpenAction(ctrl);
 
         }, null, null);

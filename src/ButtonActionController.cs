@@ -311,12 +311,12 @@ public class ButtonActionController : Singleton<ButtonActionController>
         var commands = content.Split(new char[] { ',' });
         // Flag 1 marks that actions run without a response row, which routes DispatchAction to its
         // argument-only overloads; it is cleared after the last action, or by the next click.
-        StateFlags.AddFlags(1);
+        StateFlags.AddFlags(StateFlags.FlagFirst);
         for (int i = 0; i < commands.Length; i++)
         {
             yield return RunSingleAction(button, basePanel, commands[i]);
         }
-        StateFlags.Clear(1);
+        StateFlags.Clear(StateFlags.FlagFirst);
     } 
     #endregion
 
@@ -643,7 +643,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
             targetTrans.gameObject.SetActive(true);
             // Change codes saved per object: "1" destroyed, "2" shown, "3" hidden, "4-<sprite>"
             // image replaced.
-            ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, "2");
+            ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, StateCodes.Shown);
         }
     }
 
@@ -670,7 +670,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
             Transform targetTrans;
             PuzzleUtil.ResolveTarget(basePanel, button, targetString.Trim(), out targetPanel, out targetTrans);
             targetTrans.gameObject.SetActive(false);
-            ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, "3");
+            ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, StateCodes.Hidden);
         }
     }
 
@@ -706,7 +706,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
             GameObject.Destroy(targetTrans.gameObject);
             // The name is read after Destroy is called; this still works because Unity removes the
             // object only at the end of the frame.
-            ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, "1");
+            ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, StateCodes.Destroyed);
         }
     }
 
@@ -748,7 +748,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
             PuzzleUtil.ResolveTarget(basePanel, button, targetString, out targetPanel, out targetTrans);
             Image image = targetTrans.GetComponent<Image>();
             image.sprite = Singleton<AssetLoader>.Instance.Load<Sprite>(spriteStrings2);
-            ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, "4-" + spriteStrings2);
+            ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, StateCodes.ImageReplaced + "-" + spriteStrings2);
         }
     }
 

@@ -62,7 +62,7 @@ public class DestroyByTime : MonoBehaviour
     private void OnDestroy()
     {
         ProgressData.SetChangedObj(GetComponentInParent<ProjBasePanelCtrl>().name,
-            gameObject.name, "1");
+            gameObject.name, StateCodes.Destroyed);
     }
 
     private IEnumerator DelayDestroy()

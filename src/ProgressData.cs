@@ -21,14 +21,14 @@ public static class ProgressData
     static ProgressData()
     {
         LoadBtnStates();
-        LoadList(ref ItemIDList, "Items");
-        LoadList(ref SolvedPzlsList, "SolvePzls");
+        LoadList(ref ItemIDList, SaveData.ItemsKey);
+        LoadList(ref SolvedPzlsList, SaveData.SolvePzlsKey);
         LoadChangedObjs();
     }
 
     private static void LoadChangedObjs()
     {
-        ChangedObjsDic = SaveData.LoadValue<Dictionary<string, Dictionary<string, string>>>("ChangedObjs", null);
+        ChangedObjsDic = SaveData.LoadValue<Dictionary<string, Dictionary<string, string>>>(SaveData.ChangedObjsKey, null);
         if (ChangedObjsDic == null)
         {
             ChangedObjsDic = new Dictionary<string, Dictionary<string, string>>();
@@ -40,17 +40,17 @@ public static class ProgressData
     /// </summary>
     public static string GetLastStage()
     {
-        return SaveData.LoadValue<string>("LastStage", "");
+        return SaveData.LoadValue<string>(SaveData.LastStageKey, "");
     }
 
     public static void SetLastStage(string stage)
     {
-        SaveData.SaveValue<string>("LastStage", stage);
+        SaveData.SaveValue<string>(SaveData.LastStageKey, stage);
     }
 
     private static void LoadBtnStates()
     {
-        BtnStatesDic = SaveData.LoadValue<Dictionary<string, int>>("BtnStates", null);
+        BtnStatesDic = SaveData.LoadValue<Dictionary<string, int>>(SaveData.BtnStatesKey, null);
         if (BtnStatesDic == null)
         {
             BtnStatesDic = new Dictionary<string, int>();
@@ -68,7 +68,7 @@ public static class ProgressData
 
     public static void SaveBtnStates()
     {
-        SaveData.SaveValue<Dictionary<string, int>>("BtnStates", BtnStatesDic);
+        SaveData.SaveValue<Dictionary<string, int>>(SaveData.BtnStatesKey, BtnStatesDic);
     }
 
     /// <summary>
@@ -103,7 +103,7 @@ public static class ProgressData
         if (!ItemIDList.Contains(item)) 
         {
             ItemIDList.Add(item);
-            SaveData.SaveValue<List<string>>("Items", ItemIDList);
+            SaveData.SaveValue<List<string>>(SaveData.ItemsKey, ItemIDList);
         }
     }
 
@@ -112,7 +112,7 @@ public static class ProgressData
         if (ItemIDList.Contains(item))
         {
             ItemIDList.Remove(item);
-            SaveData.SaveValue<List<string>>("Items", ItemIDList);
+            SaveData.SaveValue<List<string>>(SaveData.ItemsKey, ItemIDList);
         }
     }
 
@@ -121,7 +121,7 @@ public static class ProgressData
         if (!SolvedPzlsList.Contains(pzlID)) 
         {
             SolvedPzlsList.Add(pzlID);
-            SaveData.SaveValue<List<string>>("SolvePzls", SolvedPzlsList);
+            SaveData.SaveValue<List<string>>(SaveData.SolvePzlsKey, SolvedPzlsList);
         }
     }
 
@@ -134,7 +134,7 @@ public static class ProgressData
             ChangedObjsDic[stageID] = changedObjs;
         }
         changedObjs[objectName] = change;
-        SaveData.SaveValue<Dictionary<string, Dictionary<string, string>>>("ChangedObjs", ChangedObjsDic);   
+        SaveData.SaveValue<Dictionary<string, Dictionary<string, string>>>(SaveData.ChangedObjsKey, ChangedObjsDic);   
     }
 
     public static Dictionary<string, Dictionary<string, string>> GetChangedObjs()

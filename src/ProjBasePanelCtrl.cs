@@ -185,7 +185,7 @@ public class ProjBasePanelCtrl : BasePanelCtrl
             string guideId = parts[0];
 
             string prefabId = panelId + "_" + key;
-            if (guideId == "2")//为 2 时显示该物体
+            if (guideId == StateCodes.Shown)//为 2 时显示该物体
             {
                 GameObject curGo = FindComponent<Transform>(key).gameObject;
                 if (lv_guideId.Contains(prefabId))//只生效一次的物体,去除动画与音效
@@ -199,15 +199,15 @@ public class ProjBasePanelCtrl : BasePanelCtrl
                 }
                 curGo.SetActive(true);
             }
-            else if (guideId == "3")//为 3 时隐藏该物体
+            else if (guideId == StateCodes.Hidden)//为 3 时隐藏该物体
             {
                 FindComponent<Transform>(key).gameObject.SetActive(false);
             }
-            else if (guideId == "1")//为 1 时销毁该物体
+            else if (guideId == StateCodes.Destroyed)//为 1 时销毁该物体
             {
                 Destroy(FindComponent<Transform>(key).gameObject);
             }
-            else if (guideId == "4")
+            else if (guideId == StateCodes.ImageReplaced)
             {
                 // Code 4 needs a second part; a value without a '-' throws here.
                 string spPath = parts[1];

@@ -163,7 +163,7 @@ public partial class PuzzleUtil
         var realIndex = IndexOfValue(index, valueRange);
         // Rotation puzzles turn the first child, one slice per value; with 4 values, index 2
         // rotates it to -180 degrees.
-        if(!string.IsNullOrEmpty(description) && description == "103") {
+        if(!string.IsNullOrEmpty(description) && description == PzlType.RotateValue) {
             float anglePerBlock = 360f/valueRange.Length;
             button.transform.GetChild(0).eulerAngles = new Vector3(0,0,-anglePerBlock * realIndex);
             return;
@@ -223,27 +223,27 @@ public partial class PuzzleUtil
         var coDataTool = Singleton<ConfigCache>.Instance;
         if (!coDataTool.TryGetPuzzle(key, out puzzleData)) return;
         var pzlType = puzzleData.PzlType;
-        if (pzlType == "101")
+        if (pzlType == PzlType.ValueCombination)
         {
             FloorState1(ctrl, puzzleData);
         }
-        else if(pzlType == "102")
+        else if(pzlType == PzlType.SwapValue)
         {
             FloorState2(ctrl, puzzleData);
         }
-        else if(pzlType == "103")
+        else if(pzlType == PzlType.RotateValue)
         {
             FloorState3(ctrl, puzzleData);
         }
-        else if(pzlType == "201")
+        else if(pzlType == PzlType.OrderClick)
         {
             FloorState201(ctrl, puzzleData);
         }
-        else if(pzlType == "202")
+        else if(pzlType == PzlType.LineConnect)
         {
             FloorState202(ctrl, puzzleData);
         }
-        else if(pzlType == "203")
+        else if(pzlType == PzlType.OrderClickASwitchValue)
         {
             FloorState203(ctrl, puzzleData);
         }

@@ -379,13 +379,13 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
     private IEnumerator ExcuteResponse(Button self, ProjBasePanelCtrl panelCtrl, string filename)
     {
         string[] serialNums = filename.Split('-');
-        StateFlags.AddFlags(2);
+        StateFlags.AddFlags(StateFlags.FlagSecond);
         for (int i = 0; i < serialNums.Length; i++)
         {
             string fileName = serialNums[i];
             yield return Singleton<ButtonActionController>.Instance.RunSingleAction(self, panelCtrl, fileName);
         }
-        StateFlags.Clear(2);
+        StateFlags.Clear(StateFlags.FlagSecond);
     }
 
     /// <summary>

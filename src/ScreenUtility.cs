@@ -47,7 +47,7 @@ public class ScreenUtility
 
     public static void SetFixedResolution()
     {
-        Screen.SetResolution(1080, 1920, false);
+        Screen.SetResolution((int)GlobalVarsSO.RefWidth, (int)GlobalVarsSO.RefHeight, false);
     }
     static int adjustedWidth = 0;
     static int adjustedHeight = 0;
@@ -58,8 +58,8 @@ public class ScreenUtility
         {
             int screenWidth = Screen.currentResolution.width;
             int screenHeight = Screen.currentResolution.height;
-            int targetWidth = 1080;
-            int targetHeight = 1920;
+            int targetWidth = (int)GlobalVarsSO.RefWidth;
+            int targetHeight = (int)GlobalVarsSO.RefHeight;
             float targetAspect = (float)targetWidth / (float)targetHeight;
             float screenAspect = (float)screenWidth / (float)screenHeight;
             if (targetAspect < screenAspect)

@@ -5,8 +5,8 @@ public class StateCodes
     /// <summary>
     /// State codes are strings, matching the values written to saved progress.
     /// </summary>
-    public const string OptionOne = "1";
-    public const string OptionTwo = "2";
-    public const string OptionThree = "3";
-    public const string OptionFour = "4";
+    public const string Destroyed = "1";
+    public const string Shown = "2";
+    public const string Hidden = "3";
+    public const string ImageReplaced = "4";
 }
