@@ -72,7 +72,7 @@ public class AudioManager : Singleton<AudioManager>
         // each. While muted, the clip is assigned but never played.
         Singleton<AssetLoader>.Instance.StartLoadCoroutine<AudioClip>(audioPath, delegate(AudioClip ac)
         {
-            if ((bool)ac)
+            if (ac)
             {
                 AudioSource audioSource = GetAudioSource();
                 audioSource.clip = ac;
@@ -107,7 +107,7 @@ public class AudioManager : Singleton<AudioManager>
         if (string.IsNullOrEmpty(audioPath)) return;
         Singleton<AssetLoader>.Instance.StartLoadCoroutine<AudioClip>(audioPath, delegate(AudioClip ac)
         {
-            if ((bool)ac)
+            if (ac)
             {
                 bgm_source.PlayWithFade(ac, isMute, volume);
             }

@@ -60,7 +60,6 @@ public class ButtonActionController : Singleton<ButtonActionController>
         // splits into "Wait1" and "Show(a)".
         string[] cmdList = cmd.Split(new char[] { '-' });
         bool isUsedItem = false;
-        string btnName = button.name;
         for (int i = 0; i < cmdList.Length; i++)
         {
             var curCmd = cmdList[i];
@@ -83,11 +82,6 @@ public class ButtonActionController : Singleton<ButtonActionController>
                 }
             }
             string chCmd = "";
-            string cmd2 = "";
-            if (i + 1 < cmdList.Length)
-            {
-                cmd2 = cmdList[i + 1];
-            }
 
             if (curCmd.StartsWith("UseItem"))
             {

@@ -8,7 +8,7 @@ public class CameraFollow : MonoBehaviour
 
 	private void Start()
 	{
-		offset = base.transform.position - followTarget.transform.position;
+		offset = transform.position - followTarget.transform.position;
 	}
 
 	/// <summary>
@@ -16,6 +16,6 @@ public class CameraFollow : MonoBehaviour
 	/// </summary>
 	private void LateUpdate()
 	{
-		base.transform.position = followTarget.transform.position + offset;
+		transform.position = followTarget.transform.position + offset;
 	}
 }

@@ -12,51 +12,50 @@ public class DestroyByTime : MonoBehaviour
 
     private void Start()
     {
-        ParticleSystem[] componentsInChildren = GetComponentsInChildren<ParticleSystem>();
+        ParticleSystem[] systems = GetComponentsInChildren<ParticleSystem>();
         // With particles present, the inspector delay is discarded, e.g. lifetimes 0.5 and 2 give
         // 2.
-        if (componentsInChildren != null && componentsInChildren.Length != 0)
+        if (systems != null && systems.Length != 0)
         {
             delayTime = 0f;
-            ParticleSystem[] array = componentsInChildren;
-            foreach (ParticleSystem particleSystem in array)
+            foreach (ParticleSystem particleSystem in systems)
             {
-                float constantMax = particleSystem.main.startLifetime.constantMax;
-                if (delayTime < constantMax)
+                float lifetime = particleSystem.main.startLifetime.constantMax;
+                if (delayTime < lifetime)
                 {
-                    delayTime = constantMax;
+                    delayTime = lifetime;
                 }
             }
         }
 
-        Animation component = GetComponent<Animation>();
-        if ((bool)component)
+        Animation animation = GetComponent<Animation>();
+        if (animation)
         {
-            AnimationClip animationClip = component.clip;
+            AnimationClip animationClip = animation.clip;
             if (!animationClip)
             {
-                animationClip = component.GetClip(base.gameObject.name);
+                animationClip = animation.GetClip(gameObject.name);
             }
 
             // An Animation component with no clip adds nothing to the delay.
-            if ((bool)animationClip && delayTime < animationClip.length)
+            if (animationClip && delayTime < animationClip.length)
             {
                 delayTime = animationClip.length;
             }
         }
 
-        Animator component2 = GetComponent<Animator>();
-        if ((bool)component2)
+        Animator animator = GetComponent<Animator>();
+        if (animator)
         {
             // Reads layer 0 at Start, so a later state change does not extend the delay.
-            float length = component2.GetCurrentAnimatorStateInfo(0).length;
+            float length = animator.GetCurrentAnimatorStateInfo(0).length;
             if (delayTime < length)
             {
                 delayTime = length;
             }
         }
 
-        Object.Destroy(base.gameObject, delayTime);
+        Object.Destroy(gameObject, delayTime);
     }
 
     private void OnDestroy()
@@ -67,20 +66,19 @@ public class DestroyByTime : MonoBehaviour
 
     private IEnumerator DelayDestroy()
     {
-        ParticleSystem[] componentsInChildren = GetComponentsInChildren<ParticleSystem>();
-        if (componentsInChildren != null)
+        ParticleSystem[] systems = GetComponentsInChildren<ParticleSystem>();
+        if (systems != null)
         {
-            WaitForSeconds wait2 = new WaitForSeconds(0.05f);
-            ParticleSystem[] array = componentsInChildren;
-            foreach (ParticleSystem particleSystem in array)
+            WaitForSeconds wait = new WaitForSeconds(0.05f);
+            foreach (ParticleSystem particleSystem in systems)
             {
-                while ((bool)particleSystem && particleSystem.isPlaying)
+                while (particleSystem && particleSystem.isPlaying)
                 {
-                    yield return wait2;
+                    yield return wait;
                 }
             }
         }
 
-        Object.Destroy(base.gameObject);
+        Object.Destroy(gameObject);
     }
 }

@@ -15,12 +15,12 @@ public class DestroyOnInvisible : MonoBehaviour
     /// </summary>
     private IEnumerator DelayDestroy()
     {
-        WaitForSeconds wait2 = new WaitForSeconds(0.05f);
+        WaitForSeconds wait = new WaitForSeconds(0.05f);
         while (ScreenUtility.IsInsideBorders(transform.position))
         {
-            yield return wait2;
+            yield return wait;
         }
 
-        Object.Destroy(base.gameObject);
+        Object.Destroy(gameObject);
     }
 }

@@ -9,7 +9,7 @@ public class DestroyWithTarget : MonoBehaviour
         // Unity's bool test also treats a destroyed target as missing.
         if (!target)
         {
-            Object.Destroy(base.gameObject);
+            Object.Destroy(gameObject);
         }
     }
 }

@@ -152,9 +152,9 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 			ProjBasePanelCtrl pzlPanel = Singleton<PanelManager>.Instance.GetPanelByName(puzzle.PanelName, UILayer.Message);
 			// Puzzle config may name panels that are missing or of another type; only puzzle
 			// panels have their state reapplied.
-			if (pzlPanel != null && (object)pzlPanel is BasePzlPanelCtrl)
+			if (pzlPanel != null && pzlPanel is BasePzlPanelCtrl)
 			{
-				((BasePzlPanelCtrl)(object)pzlPanel).ApplyPanelState();
+				((BasePzlPanelCtrl)pzlPanel).ApplyPanelState();
 			}
 		}
 	}

@@ -44,8 +44,7 @@ public class ItemInfoPanelCtrl : ProjBasePanelCtrl
         txtTitle.text = cfg.Name; // 名字
         txtClue.text = cfg.Clue; // 线索
 
-        var sprX = Singleton<AssetLoader>.Instance.Load<Sprite>(iconFile);
-        imgItem.sprite = sprX == null ? sprX : sprX;
+        imgItem.sprite = Singleton<AssetLoader>.Instance.Load<Sprite>(iconFile);
 
         if (_hashItemWatchedAd.Contains(btnName))
         {

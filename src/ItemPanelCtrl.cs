@@ -146,9 +146,9 @@ public class ItemPanelCtrl : ProjBasePanelCtrl
         {
             return;
         }
-        var sprX = Singleton<AssetLoader>.Instance.Load<Sprite>(itemCOData.Icon1);
+        var sprite = Singleton<AssetLoader>.Instance.Load<Sprite>(itemCOData.Icon1);
         BtnIcon_SetHideChild(btnItems[emptyIndex]);
-        btnItems[emptyIndex].transform.GetChild(0).GetComponent<Image>().sprite = sprX == null ? sprX : sprX;
+        btnItems[emptyIndex].transform.GetChild(0).GetComponent<Image>().sprite = sprite;
         btnItems[emptyIndex].name = itemCOData.Id;
     }
 

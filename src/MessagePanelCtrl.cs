@@ -82,7 +82,7 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
             }
             return;
         }
-        float time = (float)str.Length / (float)speed;
+        float time = (float)str.Length / speed;
         _tween = txtMsg.DOText(str, time, false); // 每秒 speed 个字
         _msgPlayingIndex++;
     }

@@ -25,8 +25,7 @@ public class PopupPanelCtrl : ProjBasePanelCtrl
         // The panel opens before the sprite loads, so a bad path leaves it open with the old
         // sprite.
         base.Open(false);
-        string path = itemSpPath;
-        Sprite img = Singleton<AssetLoader>.Instance.Load<Sprite>(path);
+        Sprite img = Singleton<AssetLoader>.Instance.Load<Sprite>(itemSpPath);
         if (!img) { return; }
         itme.sprite = img;
     }

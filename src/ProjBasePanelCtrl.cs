@@ -64,8 +64,7 @@ public class ProjBasePanelCtrl : BasePanelCtrl
         for (int i = 0; i < btns.Length; i++)
         {
             // Each button is captured in its own local so every lambda reports its own button.
-            int buttonIndex = i;
-            Button curBtn = btns[buttonIndex];
+            Button curBtn = btns[i];
             curBtn.onClick.AddListener(() => StartCoroutine(Singleton<ButtonActionController>.Instance.OnClick(curBtn, this)));
             if (!isTransitionOn) { curBtn.transition = Selectable.Transition.None; };
         }

@@ -60,8 +60,8 @@ public class ScreenUtility
             int screenHeight = Screen.currentResolution.height;
             int targetWidth = (int)GlobalVarsSO.RefWidth;
             int targetHeight = (int)GlobalVarsSO.RefHeight;
-            float targetAspect = (float)targetWidth / (float)targetHeight;
-            float screenAspect = (float)screenWidth / (float)screenHeight;
+            float targetAspect = (float)targetWidth / targetHeight;
+            float screenAspect = (float)screenWidth / screenHeight;
             if (targetAspect < screenAspect)
             {
                 targetWidth = Mathf.FloorToInt(targetHeight * screenAspect);
@@ -71,7 +71,7 @@ public class ScreenUtility
                 targetHeight = Mathf.FloorToInt(targetWidth / screenAspect);
             }
 
-            if ((float)targetWidth / (float)screenWidth < 1.00f)
+            if ((float)targetWidth / screenWidth < 1.00f)
             {
                 adjustedWidth = targetWidth;
                 adjustedHeight = targetHeight;

@@ -72,11 +72,10 @@ public class SplashAdsMgr : MonoBehaviour
     
     public void LoadSplashAd()
     {
-        AdNative anLoad = mAdNative;
         string codeId = "YOUR_SPLASH_AD_CODE_ID";
         // Requests a 1080x1920 portrait image so the ad fills the screen.
         AdSlot slot = new AdSlot.Builder().SetCodeId(codeId).SetImageAcceptedSize(1080, 1920).Build();
-        anLoad.LoadSplashAd(slot, new SplashAdListener(this, GetActivity(), GetSplashAdManager()));
+        mAdNative.LoadSplashAd(slot, new SplashAdListener(this, GetActivity(), GetSplashAdManager()));
     }
 
     /// <summary>
