@@ -193,8 +193,8 @@ public class BasePanelCtrl : MonoBehaviour {
 
     /// <summary>隐藏面板</summary>
     /// <param name="isFade">是否淡入淡出效果</param>
-    /// <param name="isDestory">隐藏面板后是否进行删除</param>
-    public virtual void Close(bool isFade = true, bool isDestory = false) {
+    /// <param name="isDestroy">隐藏面板后是否进行删除</param>
+    public virtual void Close(bool isFade = true, bool isDestroy = false) {
         // A panel that is already closed is ignored, which also keeps a second close coroutine
         // from starting.
         if (!IsOpen) return;
@@ -203,20 +203,20 @@ public class BasePanelCtrl : MonoBehaviour {
             FadeOut();
             // Hiding or destroying waits fadeDuration so the fade-out finishes first. IsOpen is
             // false at once, so Open during that wait is allowed, and the pending hide then skips.
-            StartCoroutine(CloseCoroutine(isDestory));
+            StartCoroutine(CloseCoroutine(isDestroy));
         } else {
-            DestroyObj(isDestory);
+            DestroyObj(isDestroy);
         }
         IsOpen = false;
     }
 
-    IEnumerator CloseCoroutine(bool isDestory) {
+    IEnumerator CloseCoroutine(bool isDestroy) {
         yield return new WaitForSeconds(fadeDuration);
-        if (!IsOpen) DestroyObj(isDestory);
+        if (!IsOpen) DestroyObj(isDestroy);
     }
 
-    private void DestroyObj(bool isDestory = false) {
-        if (isDestory) {
+    private void DestroyObj(bool isDestroy = false) {
+        if (isDestroy) {
             Destroy(gameObject);
         } else {
             EventUtil.HideObject(gameObject);

@@ -53,12 +53,12 @@ public class BasePopupPanelCtrl : ProjBasePanelCtrl
     private static Text txtClue;
     private static string rspName;
 
-    override public void Open(bool a = true)
+    override public void Open(bool isFade = true)
     {
         // Must run before base.Open so the ad button is reparented and set up before the panel
         // shows.
         ShowAndSetBtnRewardAds();
-        base.Open(a);
+        base.Open(isFade);
         Singleton<AudioManager>.Instance.PlaySe(GlobalVars.Path_Audio_Popup, null);
     }
 

@@ -50,7 +50,7 @@ public class BasePzlPanelCtrl : BasePopupPanelCtrl
     /// Input is reset before base.Close so half-entered sequences or selections don't carry over to
     /// the next open.
     /// </summary>
-    override public void Close(bool a = false, bool b = false)
+    override public void Close(bool isFade = false, bool isDestroy = false)
     {
         if (pzlType == PuzzleType.OrderClick)
         {
@@ -71,7 +71,7 @@ public class BasePzlPanelCtrl : BasePopupPanelCtrl
             Singleton<PuzzleCtrl>.Instance.RestoreState(panelId);
         }
 
-        base.Close(a, b);
+        base.Close(isFade, isDestroy);
     }
 }
 

@@ -7,18 +7,18 @@ public class BaseStagePanelCtrl : ProjBasePanelCtrl
     /// Stage base: attaches the nav bar and records the last stage opened; on close it restores the
     /// snapshot transforms.
     /// </summary>
-    public override void Open(bool a = true)
+    public override void Open(bool isFade = true)
     {
         string stageId = gameObject.name;
-        base.Open(a);
+        base.Open(isFade);
         Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(UILayer.Message).Attach(this);
         // Saved as the last stage only after the open succeeds.
         ProgressData.SetLastStage(stageId);
     }
 
-    public override void Close(bool a = true, bool b = false)
+    public override void Close(bool isFade = true, bool isDestroy = false)
     {
-        base.Close(a, b);
+        base.Close(isFade, isDestroy);
         // Restore after base.Close so the reset happens while the stage is hidden.
         RestoreTransforms();
     }

@@ -162,11 +162,11 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 	/// <summary>
 	/// Every time the lobby opens it plays the lobby music and resets sound to on.
 	/// </summary>
-	public override void Open(bool isActive = true)
+	public override void Open(bool isFade = true)
 	{
 		Singleton<AudioManager>.Instance.PlayBgm(GlobalVars.Path_Audio_Music01);
 		SetSoundOn();
 		
-		base.Open(isActive);
+		base.Open(isFade);
 	}
 }

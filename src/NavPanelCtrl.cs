@@ -29,7 +29,7 @@ public class NavPanelCtrl : ProjBasePanelCtrl
         btnGotoParent.gameObject.SetActive(_currPanel.Parent != null);
     }
 
-    public override void Close(bool isAct = true, bool isDestroy = false)
+    public override void Close(bool isFade = true, bool isDestroy = false)
     {
         EventUtil.HideObject(gameObject);
     }

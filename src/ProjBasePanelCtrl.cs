@@ -159,9 +159,9 @@ public class ProjBasePanelCtrl : BasePanelCtrl
         return false;
     }
 
-    override public void Open(bool a = true)
+    override public void Open(bool isFade = true)
     {
-        base.Open(a);
+        base.Open(isFade);
     }
 
     /// <summary>
