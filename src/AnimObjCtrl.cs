@@ -29,7 +29,7 @@ public class AnimObjCtrl : MonoBehaviour
         if (!DestroyOnComplete && !isPlayOnce)
         {
             var ctrl = GetComponentInParent<ProjBasePanelCtrl>();
-            CoroutineUtil.InvokeAfterDelay(delayTime, () => DelOpenAction(ctrl), null, null);
+            CoroutineUtil.InvokeAfterDelay(delayTime, () => RemoveBlockLayer(ctrl), null, null);
         }
         // The nearest parent panel must exist, and so must the nav panel, or these calls throw.
         AddBlockLayer();
@@ -56,7 +56,7 @@ public class AnimObjCtrl : MonoBehaviour
         
     }
 
-    void DelOpenAction(ProjBasePanelCtrl ctrl) {
+    void RemoveBlockLayer(ProjBasePanelCtrl ctrl) {
 
         ctrl.EnableButtons();
         var navCtrl = Singleton<PanelManager>.Instance.GetPanel<NavPanelCtrl>(UILayer.Message);
@@ -75,9 +75,9 @@ public class AnimObjCtrl : MonoBehaviour
             delayTime = 0;
             foreach (var item in systems)
             {
-                var litime = item.main.startLifetime.constantMax;
-                if (delayTime < litime)
-                    delayTime = litime;
+                var lifetime = item.main.startLifetime.constantMax;
+                if (delayTime < lifetime)
+                    delayTime = lifetime;
 
             }
         }
@@ -113,9 +113,9 @@ public class AnimObjCtrl : MonoBehaviour
 
     void DelayToDestroy(Object obj,float delayTime)
     {
-        var panelName = name;
+        var objName = name;
         var ctrl = GetComponentInParent<ProjBasePanelCtrl>();
-        var panelName_ =  ctrl.name;
+        var panelName =  ctrl.name;
 
         Destroy(obj,delayTime);
 
@@ -125,8 +125,8 @@ public class AnimObjCtrl : MonoBehaviour
         CoroutineUtil.InvokeAfterDelay(delayTime,()=> {
 
             // Both names are captured now, because obj may be destroyed by the time this runs.
-            ProgressData.SetChangedObj(panelName_, panelName, StateCodes.Destroyed);
-            DelOpenAction(ctrl);
+            ProgressData.SetChangedObj(panelName, objName, StateCodes.Destroyed);
+            RemoveBlockLayer(ctrl);
 
         }, null, null);
     }

@@ -44,12 +44,12 @@ public class StateMachine : Singleton<StateMachine>
     /// <summary>
     /// 初始化状态
     /// </summary>
-    /// <param name="fighter"></param>
-    public void Register(AnimState fighter)
+    /// <param name="state"></param>
+    public void Register(AnimState state)
     {
         // The integer value of Key picks the slot, so registering the same Key again replaces the
         // earlier state.
-        states[(int)fighter.Key] = fighter;
+        states[(int)state.Key] = state;
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
 {
     public void LoadStateTable(bool isZh)
     {
-        arrRandomPanelBtn = ProgressData.GetBtnStates(isZh);
+        panelBtnStates = ProgressData.GetBtnStates(isZh);
     }
 
 
@@ -25,7 +25,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
         // The response key is "<panel>_<button>_<state>", where the state comes from the saved
         // table and starts at 1 for a button never seen before, so a button with no state resolves
         // to "Panel_Btn_1".
-        int index = GetPanelBtnCount2(panelBtnKey);
+        int index = GetPanelBtnState(panelBtnKey);
         ResponseCOData response = null;
         // With no response for the current state, the click falls through to the puzzle-button
         // config; if that is missing too, the click does nothing and no sound plays.
@@ -81,22 +81,22 @@ public class ButtonActionController : Singleton<ButtonActionController>
                     yield break;
                 }
             }
-            string chCmd = "";
+            string useItemArg = "";
 
             if (curCmd.StartsWith("UseItem"))
             {
-                chCmd = curCmd.Replace("UseItem", "");
+                useItemArg = curCmd.Replace("UseItem", "");
                 string success = "";
                 string fail = "";
                 // A UseItem step carries either a success key or a "Fail" block, never both; with
                 // a Fail block the item use is attempted with an empty success key.
-                if (chCmd.Contains("Fail"))
+                if (useItemArg.Contains("Fail"))
                 {
-                    fail = chCmd.Replace("Fail", "");
+                    fail = useItemArg.Replace("Fail", "");
                 }
                 else
                 {
-                    success = chCmd;
+                    success = useItemArg;
                 }
                 isUsedItem = Singleton<ItemUseManager>.Instance.UseItem(button, answer, success);
                 if (!isUsedItem)
@@ -318,27 +318,27 @@ public class ButtonActionController : Singleton<ButtonActionController>
     #region [PrintText]
     public void ChangeColor(ProjBasePanelCtrl basePanel, Button button, string param)
     {
-        string[] param2 = PuzzleUtil.CleanKey(param).Split(new char[] { ',' });
+        string[] args = PuzzleUtil.CleanKey(param).Split(new char[] { ',' });
         ProjBasePanelCtrl storagePanel;
         Transform targetGo;
-        PuzzleUtil.ResolveTarget(basePanel, button, param2[0].Trim(), out storagePanel, out targetGo);
+        PuzzleUtil.ResolveTarget(basePanel, button, args[0].Trim(), out storagePanel, out targetGo);
         Image image = targetGo.GetComponent<Image>();
         // The values run from 0 to 255 and are scaled to Color's 0 to 1; "255,128,0" yields orange.
-        int R = int.Parse(param2[1].Trim());
-        int G = int.Parse(param2[2].Trim());
-        int B = int.Parse(param2[3].Trim());
+        int R = int.Parse(args[1].Trim());
+        int G = int.Parse(args[2].Trim());
+        int B = int.Parse(args[3].Trim());
         image.color = new Color(R / 255f, G / 255f, B / 255f);
     }
     /// <summary>
     /// Counter map kept apart from the state table; it is not saved by SaveBtnStates.
     /// </summary>
-    private Dictionary<string, int> arrRandomChildBtn = Registry.countMap;
+    private Dictionary<string, int> panelBtnCounts = Registry.countMap;
     int GetPanelBtnCount(string key)
     {
         int index;
-        if (!arrRandomChildBtn.TryGetValue(key, out index))
+        if (!panelBtnCounts.TryGetValue(key, out index))
         {
-            arrRandomChildBtn[key] = 0;
+            panelBtnCounts[key] = 0;
             index = 0;
         }
         return index;
@@ -362,7 +362,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
             }
             string pbName = targetPanelName + "_" + targetBtnName;
             int value = int.Parse(targetValues[1].Trim());
-            arrRandomChildBtn[pbName] = value;
+            panelBtnCounts[pbName] = value;
         }
     }
     private void IncreasePanelBtnValue(string panelName, string btnName, string param)
@@ -380,8 +380,8 @@ public class ButtonActionController : Singleton<ButtonActionController>
             string pbName = targetPanelName + "_" + targetBtnName;
             int value = int.Parse(targetValues[1].Trim());
             // The key must already exist in the counter map, otherwise the indexer throws.
-            int preValue = arrRandomChildBtn[pbName];
-            arrRandomChildBtn[pbName] = preValue + value;
+            int preValue = panelBtnCounts[pbName];
+            panelBtnCounts[pbName] = preValue + value;
         }
     }
     #endregion
@@ -411,15 +411,15 @@ public class ButtonActionController : Singleton<ButtonActionController>
     #endregion
 
     #region [UI狀態]
-    Dictionary<string, int> arrRandomPanelBtn;
-    int GetPanelBtnCount2(string key)
+    Dictionary<string, int> panelBtnStates;
+    int GetPanelBtnState(string key)
     {
         int index;
-        if (!arrRandomPanelBtn.TryGetValue(key, out index))
+        if (!panelBtnStates.TryGetValue(key, out index))
         {
             // An unseen key is stored with state 1 at once, so looking it up also writes it into
             // the table that is later saved.
-            arrRandomPanelBtn[key] = 1;
+            panelBtnStates[key] = 1;
             index = 1;
         }
         return index;
@@ -463,7 +463,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
             PuzzleUtil.SplitPair(panelName, btnName, parentPanelBtnName, out targetPanelName, out targetBtnName);
             string key = targetPanelName + "_" + targetBtnName;
             int value = int.Parse(targetValuesStrings[i]);
-            arrRandomPanelBtn[key] = value;
+            panelBtnStates[key] = value;
         }
         // The whole table is saved once after all targets are set.
         ProgressData.SaveBtnStates();
@@ -475,13 +475,13 @@ public class ButtonActionController : Singleton<ButtonActionController>
     /// <param name="state">狀態值</param>
     public void SetState(string key, int state)
     {
-        arrRandomPanelBtn[key] = state;
+        panelBtnStates[key] = state;
         ProgressData.SaveBtnStates();
     } 
     #endregion
 
     #region [動畫]
-    Transform[] GotTargets(ProjBasePanelCtrl basePanel, string[] split)
+    Transform[] GetTargets(ProjBasePanelCtrl basePanel, string[] split)
     {
         var targetArray = new Transform[split.Length];
         for (int i = 0; i < targetArray.Length; i++)
@@ -523,7 +523,7 @@ public class ButtonActionController : Singleton<ButtonActionController>
             }
         }
         var animationList = new List<Animation>();
-        Transform[] targets = GotTargets(basePanel, targetStrings);
+        Transform[] targets = GetTargets(basePanel, targetStrings);
         if (targetValuesStrings == null || targetValuesStrings.Length == 0)
         {
             foreach (var target in targets)
@@ -738,11 +738,11 @@ public class ButtonActionController : Singleton<ButtonActionController>
             ProjBasePanelCtrl targetPanel;
             Transform targetTrans;
             string targetString = targetStrings[i].Trim();
-            string spriteStrings2 = spriteStrings[i].Trim();
+            string spritePath = spriteStrings[i].Trim();
             PuzzleUtil.ResolveTarget(basePanel, button, targetString, out targetPanel, out targetTrans);
             Image image = targetTrans.GetComponent<Image>();
-            image.sprite = Singleton<AssetLoader>.Instance.Load<Sprite>(spriteStrings2);
-            ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, StateCodes.ImageReplaced + "-" + spriteStrings2);
+            image.sprite = Singleton<AssetLoader>.Instance.Load<Sprite>(spritePath);
+            ProgressData.SetChangedObj(targetPanel.name, targetTrans.name, StateCodes.ImageReplaced + "-" + spritePath);
         }
     }
 

@@ -3,7 +3,7 @@ public static class CoroutineUtil {
 
 	/// <summary>
 	/// Runs action once after delay seconds. Without an owner the coroutine is hosted by
-	/// Singleton&lt;MonoLizer&gt;.Instance.nk, so it does not depend on any calling component.
+	/// Singleton&lt;MonoLizer&gt;.Instance, so it does not depend on any calling component.
 	/// </summary>
 	public static void
 	InvokeAfterDelay(float delay, UnityEngine.Events.UnityAction action, ConditionCheck condition = null, UnityEngine.MonoBehaviour owner =

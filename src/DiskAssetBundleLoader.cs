@@ -16,18 +16,18 @@ public class DiskAssetBundleLoader : MonoBehaviour
         GameObject cube = resbundle.LoadAsset<GameObject>("cube");
         Instantiate(cube);
         //在预设体上加一个协程来卸载AB
-        StartCoroutine(CheckResourceUnloadStatu(resbundle, cube));
+        StartCoroutine(CheckResourceUnloadStatus(resbundle, cube));
         //第二种 携带依赖项
         AssetBundleManifest assetBundleManifest = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "StandaloneWindows")).LoadAsset<AssetBundleManifest>("AssetBundleManifest");//依赖描述文件加载进来
         //获取所有拥有的依赖的名字
         string[] allDependencies = assetBundleManifest.GetAllDependencies("capsule");
         // Dependency bundles must be loaded before assets of capsule are loaded, or its references
         // do not resolve.
-        foreach (string dependencie in allDependencies)
+        foreach (string dependency in allDependencies)
         {
             //加载依赖的Assetbundle包
-            AssetBundle ab = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, dependencie));
-            Debug.Log("depencies of capsule: " + dependencie + ", ");
+            AssetBundle ab = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, dependency));
+            Debug.Log("depencies of capsule: " + dependency + ", ");
         }
         AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "capsule"));
         // LoadFromFile returns null on failure, and stopping here also skips the third approach.
@@ -49,7 +49,7 @@ public class DiskAssetBundleLoader : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         Debug.Log("-- end Start --");
     }
-    IEnumerator CheckResourceUnloadStatu(AssetBundle bundle, GameObject cube)
+    IEnumerator CheckResourceUnloadStatus(AssetBundle bundle, GameObject cube)
     {
         yield return new WaitForSeconds(2);
         // Unload(true) also destroys the assets loaded from the bundle, so the cube prefab must be

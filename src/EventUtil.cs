@@ -43,7 +43,7 @@ public static class EventUtil
     /// Matches by name prefix, not by pattern. Includes inactive children and components on self
     /// itself.
     /// </summary>
-    public static List<T> FindComponentsByNamePrefix<T>(this Transform self, string regex) where T : Object
+    public static List<T> FindComponentsByNamePrefix<T>(this Transform self, string prefix) where T : Object
     {
         List<T> list = new List<T>();
         self.GetComponentsInChildren(true, list);
@@ -51,7 +51,7 @@ public static class EventUtil
         for (int i = list.Count - 1; i >= 0; i--)
         {
             T item = list[i];
-            if (!item.name.StartsWith(regex))
+            if (!item.name.StartsWith(prefix))
             {
                 list.RemoveAt(i);
             }
@@ -65,9 +65,9 @@ public static class EventUtil
         return thiz.transform.FindChildComponent<T>(childName);
     }
 
-    public static List<T> FindComponentsByNamePrefix<T>(this GameObject self, string regex) where T : Object
+    public static List<T> FindComponentsByNamePrefix<T>(this GameObject self, string prefix) where T : Object
     {
-        return self.transform.FindComponentsByNamePrefix<T>(regex);
+        return self.transform.FindComponentsByNamePrefix<T>(prefix);
     }
 
     public static void DeactivateChildren(this GameObject thiz)

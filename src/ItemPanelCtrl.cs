@@ -25,15 +25,15 @@ public class ItemPanelCtrl : ProjBasePanelCtrl
         {
             EventUtil.SetListener(item.onClick, () => OnBtnClick(item));
             _dicBtnClickTimes[item] = 0;
-            BtnIcon_SetHideFrame(item);
+            BtnIcon_Hide(item);
         }
         _chooseFrameSprite = Singleton<AssetLoader>.Instance.Load<Sprite>(_chooseFrameSpritePath);
     }
 
     public void ReloadItems()
     {
-        var hashX = ProgressData.GetItems();
-        foreach (var item in hashX)
+        var items = ProgressData.GetItems();
+        foreach (var item in items)
         {
             AddItem(item, true);
         }
@@ -98,11 +98,11 @@ public class ItemPanelCtrl : ProjBasePanelCtrl
     #endregion
 
     #region 设置物品
-    private void BtnIcon_SetHideChild(Button target)
+    private void BtnIcon_Show(Button target)
     {
         target.transform.GetChild(0).gameObject.SetActive(true);
     }
-    private void BtnIcon_SetHideFrame(Button target)
+    private void BtnIcon_Hide(Button target)
     {
         target.transform.GetChild(0).gameObject.SetActive(false);
     }
@@ -123,7 +123,7 @@ public class ItemPanelCtrl : ProjBasePanelCtrl
     /// </summary>
     public void ConsumeSelectedItem()
     {
-        BtnIcon_SetHideFrame(_preBtn);
+        BtnIcon_Hide(_preBtn);
         var itemName = _preBtn.name;
         _preBtn.name = _btnItemName;
         ClearSelection();
@@ -141,18 +141,18 @@ public class ItemPanelCtrl : ProjBasePanelCtrl
             return;
         }
 
-        var emptyIndex = CheckItem();
+        var emptyIndex = FindEmptySlot();
         if (emptyIndex < 0 || emptyIndex >= 6)
         {
             return;
         }
         var sprite = Singleton<AssetLoader>.Instance.Load<Sprite>(itemCOData.Icon1);
-        BtnIcon_SetHideChild(btnItems[emptyIndex]);
+        BtnIcon_Show(btnItems[emptyIndex]);
         btnItems[emptyIndex].transform.GetChild(0).GetComponent<Image>().sprite = sprite;
         btnItems[emptyIndex].name = itemCOData.Id;
     }
 
-    private int CheckItem()
+    private int FindEmptySlot()
     {
         for (var i = 0; i < btnItems.Length; i++)
         {

@@ -39,11 +39,11 @@ public class ItemUseManager : Singleton<ItemUseManager>
     /// <summary>
     /// 把物品放进背包，并记录到存档
     /// </summary>
-    public void AddItemToPanel(string btnName, string fullNamePath)
+    public void AddItemToPanel(string btnName, string param)
     {
-        if (!string.IsNullOrEmpty(fullNamePath))
+        if (!string.IsNullOrEmpty(param))
         {
-            btnName = PuzzleUtil.CleanKey(fullNamePath);
+            btnName = PuzzleUtil.CleanKey(param);
         }
         Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(UILayer.Message).AddItem(btnName, false);
         ProgressData.AddItem(btnName);
@@ -56,26 +56,26 @@ public class ItemUseManager : Singleton<ItemUseManager>
     /// - 2 弹窗提示
     /// - 3 播放音效
     /// </summary>
-    public bool UseItem(Button btnPuzzle, ResponseCOData cof, string fullNamePath)
+    public bool UseItem(Button btnPuzzle, ResponseCOData response, string param)
     {
-        var goTo = cof.NeededItem;
-        var destroyItem = cof.DestroyNeededItem;
-        var itemTips = cof.TipText;
-        var itemFailTips = cof.TipUnusable;
-        var puzzleTips = cof.TipUsed;
-        var puzzleFileName = cof.ItemUsedSe;
-        if (!string.IsNullOrEmpty(fullNamePath))
+        var neededItems = response.NeededItem;
+        var destroyItem = response.DestroyNeededItem;
+        var itemTips = response.TipText;
+        var itemFailTips = response.TipUnusable;
+        var puzzleTips = response.TipUsed;
+        var usedSe = response.ItemUsedSe;
+        if (!string.IsNullOrEmpty(param))
         {
-            var arr = PuzzleUtil.CleanKey(fullNamePath).Split(';');
-            goTo = arr[0].Split(',');
+            var arr = PuzzleUtil.CleanKey(param).Split(';');
+            neededItems = arr[0].Split(',');
             destroyItem = bool.Parse(arr[1].Trim());
             var arrTips = arr[2].Split(',');
             itemTips = arrTips[0].Trim();
             itemFailTips = arrTips[1].Trim();
             puzzleTips = arrTips[2].Trim();
-            puzzleFileName = arr[3];
+            usedSe = arr[3];
         }
-        Trim(goTo);
+        Trim(neededItems);
         var itemPanelCtrl = Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(UILayer.Message);
         var item = itemPanelCtrl.GetSelectedItemName();
         var tipPanelCtrl = Singleton<PanelManager>.Instance.GetPanel<TipPanelCtrl>(UILayer.Message);
@@ -84,7 +84,7 @@ public class ItemUseManager : Singleton<ItemUseManager>
             tipPanelCtrl.ShowTip(itemTips);
             return false;
         }
-        if (!IsMatched(goTo, item))
+        if (!IsMatched(neededItems, item))
         {
             tipPanelCtrl.ShowTip(itemFailTips);
             return false;
@@ -99,22 +99,22 @@ public class ItemUseManager : Singleton<ItemUseManager>
 
         var clickTimes = GetBtnClickTimes(btnPuzzle);
         _dicBtnClickTimes[btnPuzzle] = ++clickTimes;
-        if (clickTimes >= goTo.Length)
+        if (clickTimes >= neededItems.Length)
         {
             _dicBtnClickTimes.Remove(btnPuzzle);
         }
 
-        Singleton<AudioManager>.Instance.PlaySe(puzzleFileName);
+        Singleton<AudioManager>.Instance.PlaySe(usedSe);
         tipPanelCtrl.ShowTip(puzzleTips);
 
         return true;
     }
 
-    private void Trim(string[] goTo)
+    private void Trim(string[] neededItems)
     {
-        for (int i = 0; i < goTo.Length; i++)
+        for (int i = 0; i < neededItems.Length; i++)
         {
-            goTo[i] = goTo[i].Trim();
+            neededItems[i] = neededItems[i].Trim();
         }
     }
 

@@ -35,8 +35,8 @@ public static class Logger
     {
         action();
     }
-    public static void InvokeWith<T>(UnityAction<T> action, T type)
+    public static void InvokeWith<T>(UnityAction<T> action, T arg)
     {
-        action(type);
+        action(arg);
     }
 }

@@ -276,9 +276,9 @@ public class Md5Hash {
         return text;
     }
 
-    public static string ComputeHashString(string a)
+    public static string ComputeHashString(string text)
     {
-        var textStr = a.ToCharArray();
+        var textStr = text.ToCharArray();
         var arr = new byte[textStr.Length];
         for (int i = 0; i < textStr.Length; i++)
         {
@@ -288,19 +288,19 @@ public class Md5Hash {
         return ToHexString(ComputeHash(arr), false);
     }
 
-    public static string ComputeFileHash(string a)
+    public static string ComputeFileHash(string path)
     {
-        FileStream stream = File.Open(a, FileMode.Open, FileAccess.Read);
-        var text = new byte[stream.Length];
-        stream.Read(text, 0, (int)stream.Length);
-        var hash = ComputeHash(text);
+        FileStream stream = File.Open(path, FileMode.Open, FileAccess.Read);
+        var bytes = new byte[stream.Length];
+        stream.Read(bytes, 0, (int)stream.Length);
+        var hash = ComputeHash(bytes);
         stream.Close();
         return ToHexString(hash, false);
     }
 
-    public static string FormatDigestLine(string a)
+    public static string FormatDigestLine(string text)
     {
-        return "\r\nMD5 (\"" + a + "\") = " + ComputeHashString(a);
+        return "\r\nMD5 (\"" + text + "\") = " + ComputeHashString(text);
     }
 
     public static bool VerifyConcatenatedHash(string expectedHash, string first, string second)

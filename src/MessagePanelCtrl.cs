@@ -22,7 +22,7 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
     private readonly string LabelEnd = "End";
     private readonly string LabelEnding = "Ending";
     private bool _isFinished;
-    private string _isEndingOrStartLabel;
+    private string _currentLabel;
     private DG.Tweening.Tween _tween;
     public override void Start()
     {
@@ -37,10 +37,10 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
     {
         for (int i = 0; i < _messageCOs.Length; i++)
         {
-            var msgBoxData = _messageCOs[i].Text;
-            if (msgBoxData.StartsWith(LabelStartPrefix))
+            var text = _messageCOs[i].Text;
+            if (text.StartsWith(LabelStartPrefix))
             {
-                dicStartMessageIdx.Add(msgBoxData.Replace(LabelStartPrefix, ""), i + 1);
+                dicStartMessageIdx.Add(text.Replace(LabelStartPrefix, ""), i + 1);
             }
         }
     }
@@ -72,7 +72,7 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
         {
             _isFinished = true;
             Close(false, false);
-            if (_isEndingOrStartLabel == LabelEnding)
+            if (_currentLabel == LabelEnding)
             {
                 Singleton<PanelManager>.Instance.GetPanelByName(ProgressData.GetLastStage(), UILayer.Message).Close(true, false);
                 Singleton<PanelManager>.Instance.GetPanel<ItemPanelCtrl>(UILayer.Message).Close(true, false);
@@ -92,14 +92,14 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
         GotoPlot("", targetLabel);
     }
 
-    public void GotoPlot(string fullNamePath, string targetLabel)
+    public void GotoPlot(string label, string targetLabel)
     {
         if (!string.IsNullOrEmpty(targetLabel))
         {
-            fullNamePath = PuzzleUtil.CleanKey(targetLabel);
+            label = PuzzleUtil.CleanKey(targetLabel);
         }
 
-        if (!dicStartMessageIdx.TryGetValue(fullNamePath, out int startIndex))
+        if (!dicStartMessageIdx.TryGetValue(label, out int startIndex))
         {
             return;
         }
@@ -107,7 +107,7 @@ public class MessagePanelCtrl : ProjBasePanelCtrl
 
         Open(true);
         _isFinished = false;
-        _isEndingOrStartLabel = fullNamePath;
+        _currentLabel = label;
         _tween?.Kill();
         OnClick_btnBg();
     }

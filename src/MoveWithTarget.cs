@@ -36,9 +36,9 @@ public class MoveWithTarget : MonoBehaviour
             // Applies only the target's change since last frame, keeping the starting offset; a
             // target assigned after Start jumps by its full distance from the origin on the first
             // frame.
-            Vector3 _relapaceDis = target.position - targetLastPos;
+            Vector3 delta = target.position - targetLastPos;
             targetLastPos = target.position;
-            transform.position = transform.position + _relapaceDis;
+            transform.position = transform.position + delta;
         }
     }
 }

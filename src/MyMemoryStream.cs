@@ -197,8 +197,8 @@ public class MyMemoryStream : MemoryStream
 
     public static void RoundTripTest()
     {
-        Record _oldVlaue = new Record();
-        Record _newValue = Record.Deserialize(_oldVlaue.Serialize());
+        Record _oldValue = new Record();
+        Record _newValue = Record.Deserialize(_oldValue.Serialize());
     }
    
 }

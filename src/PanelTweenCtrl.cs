@@ -8,19 +8,19 @@ public class PanelTweenCtrl : Singleton<PanelTweenCtrl>
     /// <summary>
     /// 横移
     /// </summary>
-    public void MoveBy(ProjBasePanelCtrl self, string fullNamePath)
+    public void MoveBy(ProjBasePanelCtrl self, string param)
     {
-        MoveBy(self, "", null, 0, fullNamePath);
+        MoveBy(self, "", null, 0, param);
     }
 
     /// <summary>
     /// 横移
     /// </summary>
-    public void MoveBy(ProjBasePanelCtrl self, string go, float[] pos, float time, string fullNamePath)
+    public void MoveBy(ProjBasePanelCtrl self, string go, float[] pos, float time, string param)
     {
-        if (!string.IsNullOrEmpty(fullNamePath))
+        if (!string.IsNullOrEmpty(param))
         {
-            var arr = PuzzleUtil.CleanKey(fullNamePath).Split(';');
+            var arr = PuzzleUtil.CleanKey(param).Split(';');
             go = arr[0].Trim();
             var arrPos = arr[1].Split(',');
             pos = new float[] {
@@ -48,19 +48,19 @@ public class PanelTweenCtrl : Singleton<PanelTweenCtrl>
     /// <summary>
     /// 旋转
     /// </summary>
-    public void Rotate(ProjBasePanelCtrl self, string fullNamePath)
+    public void Rotate(ProjBasePanelCtrl self, string param)
     {
-        Rotate(self, "", null, 0, fullNamePath);
+        Rotate(self, "", null, 0, param);
     }
 
     /// <summary>
     /// 旋转
     /// </summary>
-    public void Rotate(ProjBasePanelCtrl self, string go, float[] rotatePos, float time, string fullNamePath)
+    public void Rotate(ProjBasePanelCtrl self, string go, float[] rotatePos, float time, string param)
     {
-        if (!string.IsNullOrEmpty(fullNamePath))
+        if (!string.IsNullOrEmpty(param))
         {
-            var arr = PuzzleUtil.CleanKey(fullNamePath).Split(';');
+            var arr = PuzzleUtil.CleanKey(param).Split(';');
             go = arr[0].Trim();
             var arrPos = arr[1].Split(',');
             rotatePos = new float[]
@@ -81,27 +81,27 @@ public class PanelTweenCtrl : Singleton<PanelTweenCtrl>
         }
         Transform tar = self.FindComponent<Transform>(go);
         Vector3 rotate = new Vector3(rotatePos[0], rotatePos[1], rotatePos[2]);
-        Vector3 targetPos = tar.eulerAngles + rotate;
+        Vector3 targetAngles = tar.eulerAngles + rotate;
 
-        tar.DORotate(targetPos, time);
+        tar.DORotate(targetAngles, time);
     }
 
     /// <summary>
     /// 缩放
     /// </summary>
-    public void Scale(ProjBasePanelCtrl self, string fullNamePath)
+    public void Scale(ProjBasePanelCtrl self, string param)
     {
-        Scale(self, "", null, 0, fullNamePath);
+        Scale(self, "", null, 0, param);
     }
 
     /// <summary>
     /// 缩放
     /// </summary>
-    public void Scale(ProjBasePanelCtrl self, string go, float[] scalePos, float time, string fullNamePath)
+    public void Scale(ProjBasePanelCtrl self, string go, float[] scalePos, float time, string param)
     {
-        if (!string.IsNullOrEmpty(fullNamePath))
+        if (!string.IsNullOrEmpty(param))
         {
-            var arr = PuzzleUtil.CleanKey(fullNamePath).Split(';');
+            var arr = PuzzleUtil.CleanKey(param).Split(';');
             go = arr[0].Trim();
             var arrPos = arr[1].Split(',');
             scalePos = new float[] {
@@ -120,8 +120,8 @@ public class PanelTweenCtrl : Singleton<PanelTweenCtrl>
         }
         Transform tar = self.FindComponent<Transform>(go);
         Vector3 scale = new Vector3(scalePos[0], scalePos[1]);
-        Vector3 targetPos = tar.localScale + scale;
+        Vector3 targetScale = tar.localScale + scale;
 
-        tar.DOScale(targetPos, time);
+        tar.DOScale(targetScale, time);
     }
 }

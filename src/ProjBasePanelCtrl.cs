@@ -133,19 +133,19 @@ public class ProjBasePanelCtrl : BasePanelCtrl
             return;
         }
 
-        foreach (TransformSnapshot key in savedTransforms)
+        foreach (TransformSnapshot snapshot in savedTransforms)
         {
-            string path = key.path;
+            string path = snapshot.path;
             Transform tf_cur = FindComponent<Transform>(path);
-            tf_cur.position = key.pos;
-            tf_cur.rotation = key.rotation;
-            tf_cur.localScale = key.scale;
+            tf_cur.position = snapshot.pos;
+            tf_cur.rotation = snapshot.rotation;
+            tf_cur.localScale = snapshot.scale;
             if (IsPzlButton(tf_cur))
             {
                 // The state key is panel name plus child path, e.g. "Stage11" and "door" give
                 // "Stage11_door".
                 string panelId = gameObject.name + "_" + path;
-                Singleton<ButtonActionController>.Instance.SetState(panelId, key.activeState);
+                Singleton<ButtonActionController>.Instance.SetState(panelId, snapshot.activeState);
             }
         }
     }
@@ -173,21 +173,21 @@ public class ProjBasePanelCtrl : BasePanelCtrl
         string panelId = gameObject.name;
         // Objects listed here lose their Animation, Animator and AudioSource when re-shown, so
         // restoring them doesn't replay effects.
-        List<string> lv_guideId = Singleton<ConfigCache>.Instance.GetOnceEffectKeys();
-        Dictionary<string, string> itemPzlTypes = ProgressData.GetChangedObjFields(panelId);
-        if (itemPzlTypes == null) { return; }
+        List<string> onceEffectKeys = Singleton<ConfigCache>.Instance.GetOnceEffectKeys();
+        Dictionary<string, string> changedObjs = ProgressData.GetChangedObjFields(panelId);
+        if (changedObjs == null) { return; }
 
-        foreach (string key in itemPzlTypes.Keys)
+        foreach (string key in changedObjs.Keys)
         {
-            string data = itemPzlTypes[key];
+            string data = changedObjs[key];
             string[] parts = data.Split('-');
-            string guideId = parts[0];
+            string changeCode = parts[0];
 
-            string prefabId = panelId + "_" + key;
-            if (guideId == StateCodes.Shown)//为 2 时显示该物体
+            string effectKey = panelId + "_" + key;
+            if (changeCode == StateCodes.Shown)//为 2 时显示该物体
             {
                 GameObject curGo = FindComponent<Transform>(key).gameObject;
-                if (lv_guideId.Contains(prefabId))//只生效一次的物体,去除动画与音效
+                if (onceEffectKeys.Contains(effectKey))//只生效一次的物体,去除动画与音效
                 {
                     Animation an = curGo.GetComponent<Animation>();
                     if (an) { Destroy(an); };
@@ -198,15 +198,15 @@ public class ProjBasePanelCtrl : BasePanelCtrl
                 }
                 curGo.SetActive(true);
             }
-            else if (guideId == StateCodes.Hidden)//为 3 时隐藏该物体
+            else if (changeCode == StateCodes.Hidden)//为 3 时隐藏该物体
             {
                 FindComponent<Transform>(key).gameObject.SetActive(false);
             }
-            else if (guideId == StateCodes.Destroyed)//为 1 时销毁该物体
+            else if (changeCode == StateCodes.Destroyed)//为 1 时销毁该物体
             {
                 Destroy(FindComponent<Transform>(key).gameObject);
             }
-            else if (guideId == StateCodes.ImageReplaced)
+            else if (changeCode == StateCodes.ImageReplaced)
             {
                 // Code 4 needs a second part; a value without a '-' throws here.
                 string spPath = parts[1];

@@ -8,18 +8,18 @@ public partial class PuzzleUtil
     /// <summary>
     /// 解析类名.(出现点就是另一个面板或是当前面板)
     /// </summary>
-    public static void ResolveTarget( ProjBasePanelCtrl panelCtrl,Button button, string panelName, out ProjBasePanelCtrl outPanelCtrl, out Transform transAtion)
+    public static void ResolveTarget( ProjBasePanelCtrl panelCtrl,Button button, string panelName, out ProjBasePanelCtrl outPanelCtrl, out Transform targetTrans)
       {
         
           // A name without a dot is looked up in the current panel; "Panel.Child" is looked up in
           // the named panel instead.
           panelName = panelName.Trim();
           outPanelCtrl = panelCtrl;
-          transAtion = null;
+          targetTrans = null;
    
         if(button)
         {
-              transAtion = button.transform;
+              targetTrans = button.transform;
         }
 
            // An empty name keeps the current panel and the button's own transform.
@@ -27,13 +27,13 @@ public partial class PuzzleUtil
 
           if (!panelName.Contains("."))
           {
-                  transAtion = outPanelCtrl.FindComponent<Transform>(panelName);
+                  targetTrans = outPanelCtrl.FindComponent<Transform>(panelName);
                  return;
           }
           
           var sides = panelName.Split('.');
           outPanelCtrl = Singleton<PanelManager>.Instance.GetPanelByName(sides[0], UILayer.Message);
-          transAtion = outPanelCtrl.FindComponent<Transform>( sides[1]);
+          targetTrans = outPanelCtrl.FindComponent<Transform>( sides[1]);
  
    }
 
@@ -79,18 +79,18 @@ public partial class PuzzleUtil
      /// <summary>
      /// Returns the values of the neighbouring cells in the grid, concatenated in reading order.
      /// </summary>
-     public static string BuildNeighborString(int index, int[] valueRange, int warpMode)
+     public static string BuildNeighborString(int index, int[] valueRange, int countsPerRow)
     {
         System.Text.StringBuilder valueStr = new System.Text.StringBuilder("");
         var rangeLen = valueRange.Length;
         // An empty range, a row width of 0, or a row width that is not smaller than the cell count
         // all give "".
-        if (rangeLen == 0 || warpMode == 0 || warpMode >= rangeLen) return "";
+        if (rangeLen == 0 || countsPerRow == 0 || countsPerRow >= rangeLen) return "";
 
         // The value is turned into its position; a value that is not found gives -1, which yields
         // wrong neighbours.
-        var indexNine = IndexOfValue(index, valueRange);
-        var neighbors = GetNeighborIndices(indexNine, warpMode, rangeLen);//邻居的索引，指代按钮
+        var position = IndexOfValue(index, valueRange);
+        var neighbors = GetNeighborIndices(position, countsPerRow, rangeLen);//邻居的索引，指代按钮
 
         foreach (var item in neighbors)
         {
@@ -145,11 +145,11 @@ public partial class PuzzleUtil
                                 leftDown, downCenter, rightDown };
     }
 
-    static int Get3x3Cell(int row, int column, int modRow, int totalRow)
+    static int Get3x3Cell(int row, int column, int rowCounts, int totalRow)
     {
-        if (row >= 0 && row < totalRow && column >= 0 && column < modRow)
+        if (row >= 0 && row < totalRow && column >= 0 && column < rowCounts)
         {
-            return row * modRow + column;
+            return row * rowCounts + column;
         }
 
 
@@ -158,12 +158,12 @@ public partial class PuzzleUtil
 
 
     //拼图专用。按钮的默认朝向和位置不可随意更改。要考虑偏移
-      public static void ApplyButtonState(Button button,   int index, int[] valueRange , string spriteDir, string[] sprites,string description="")
+      public static void ApplyButtonState(Button button,   int index, int[] valueRange , string spriteDir, string[] sprites,string pzlType="")
     {
         var realIndex = IndexOfValue(index, valueRange);
         // Rotation puzzles turn the first child, one slice per value; with 4 values, index 2
         // rotates it to -180 degrees.
-        if(!string.IsNullOrEmpty(description) && description == PzlType.RotateValue) {
+        if(!string.IsNullOrEmpty(pzlType) && pzlType == PzlType.RotateValue) {
             float anglePerBlock = 360f/valueRange.Length;
             button.transform.GetChild(0).eulerAngles = new Vector3(0,0,-anglePerBlock * realIndex);
             return;
@@ -220,37 +220,37 @@ public partial class PuzzleUtil
     public static void ShowPuzzle(BasePopupPanelCtrl ctrl,string key)
     {
         PuzzleCOData puzzleData;
-        var coDataTool = Singleton<ConfigCache>.Instance;
-        if (!coDataTool.TryGetPuzzle(key, out puzzleData)) return;
+        var configCache = Singleton<ConfigCache>.Instance;
+        if (!configCache.TryGetPuzzle(key, out puzzleData)) return;
         var pzlType = puzzleData.PzlType;
         if (pzlType == PzlType.ValueCombination)
         {
-            FloorState1(ctrl, puzzleData);
+            ShowValueCombination(ctrl, puzzleData);
         }
         else if(pzlType == PzlType.SwapValue)
         {
-            FloorState2(ctrl, puzzleData);
+            ShowSwapValue(ctrl, puzzleData);
         }
         else if(pzlType == PzlType.RotateValue)
         {
-            FloorState3(ctrl, puzzleData);
+            ShowRotateValue(ctrl, puzzleData);
         }
         else if(pzlType == PzlType.OrderClick)
         {
-            FloorState201(ctrl, puzzleData);
+            ShowOrderClick(ctrl, puzzleData);
         }
         else if(pzlType == PzlType.LineConnect)
         {
-            FloorState202(ctrl, puzzleData);
+            ShowLineConnect(ctrl, puzzleData);
         }
         else if(pzlType == PzlType.OrderClickASwitchValue)
         {
-            FloorState203(ctrl, puzzleData);
+            ShowOrderClickASwitchValue(ctrl, puzzleData);
         }
 
     }
 
-    static void FloorState202(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
+    static void ShowLineConnect(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
     {
         // Points are collected first and assigned in one go, so positionCount always matches the
         // number of points.
@@ -279,27 +279,27 @@ public partial class PuzzleUtil
     }
 
 
-    static void FloorState201(BasePopupPanelCtrl basePopupPanelCtrl, PuzzleCOData puzzleData)
+    static void ShowOrderClick(BasePopupPanelCtrl basePopupPanelCtrl, PuzzleCOData puzzleData)
     {
         ApplyInitState(basePopupPanelCtrl,puzzleData);
     }
 
-    static void FloorState203(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
+    static void ShowOrderClickASwitchValue(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
     {
         ApplyInitState(ctrl,puzzleData);
     }
 
-    static void FloorState3(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
+    static void ShowRotateValue(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
     {
         ApplyInitState(ctrl,puzzleData);
     }
 
-    static void FloorState2(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
+    static void ShowSwapValue(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
     {
         ApplyInitState(ctrl,puzzleData);
     }
 
-    static void FloorState1(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
+    static void ShowValueCombination(BasePopupPanelCtrl ctrl, PuzzleCOData puzzleData)
     {
         ApplyInitState(ctrl,puzzleData);
     }

@@ -36,7 +36,7 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
     /// <summary>
     /// - 计数器
     /// </summary>
-    private Dictionary<string, int> _dicConter = new Dictionary<string, int>();
+    private Dictionary<string, int> _dicCounter = new Dictionary<string, int>();
     #endregion
     #region 属性
     /// <summary>
@@ -71,9 +71,9 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
     /// </summary>
     public void OnClick(Button btn, ProjBasePanelCtrl panelCtrl, PuzzleBtnCOData puzzleBtnCOData)
     {
-        string panelBtnName = puzzleBtnCOData.PuzzleId;
+        string puzzleId = puzzleBtnCOData.PuzzleId;
         PuzzleCOData puzzleCOData;
-        if (!Singleton<ConfigCache>.Instance.TryGetPuzzle(panelBtnName, out puzzleCOData))
+        if (!Singleton<ConfigCache>.Instance.TryGetPuzzle(puzzleId, out puzzleCOData))
         {
             return;
         }
@@ -186,7 +186,7 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
         }
 
         ClickLog = ClickLog + puzzleBtnCOData.InitValue;
-        _linkedBtnAry(btn);
+        AddLinePoint(btn);
         _RLineBtn = _lLineBtn;
         _lLineBtn = btn;
         TryAdvance(btn, panelCtrl, puzzleCOData);
@@ -228,7 +228,7 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
     /// <summary>
     /// 链接按钮之间的LineRenderer
     /// </summary>
-    private void _linkedBtnAry(Button btn)
+    private void AddLinePoint(Button btn)
     {
         if (!_lineRenderer)
         {
@@ -304,29 +304,29 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
 
     private void AddBtnClickTimes(string btnName)
     {
-        if (!_dicConter.ContainsKey(btnName))
+        if (!_dicCounter.ContainsKey(btnName))
         {
-            _dicConter[btnName] = 1;
+            _dicCounter[btnName] = 1;
             return;
         }
-        _dicConter[btnName] = _dicConter[btnName] + 1;
+        _dicCounter[btnName] = _dicCounter[btnName] + 1;
     }
 
     private int GetBtnClickTimes(string btnName)
     {
-        return _dicConter[btnName];
+        return _dicCounter[btnName];
     }
 
-    private void RoateImgByClicked(Button btn, int clickedTimes)
+    private void RotateImgByClicked(Button btn, int clickedTimes)
     {
         float r = 360f / clickedTimes;
         var angles = btn.transform.GetChild(0).eulerAngles;
         btn.transform.GetChild(0).eulerAngles = angles - new Vector3(0, 0, r);
     }
 
-    private void SwitchImgByClicked(Button btn, int clickedTimes, string switchAry, string[] sprPathAry)
+    private void SwitchImgByClicked(Button btn, int clickedTimes, string spriteDir, string[] sprites)
     {
-        PuzzleUtil.SetButtonSprite(btn, clickedTimes, switchAry, sprPathAry);
+        PuzzleUtil.SetButtonSprite(btn, clickedTimes, spriteDir, sprites);
     }
 
     private void SetBtnValue(string btnName, int btnVal)
@@ -352,16 +352,16 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
 
     public void TryAdvance(Button btn, ProjBasePanelCtrl panelCtrl, PuzzleCOData puzzleCOData)
     {
-        string value = puzzleCOData.Id;
-        if (CheckCondition(value, puzzleCOData))// 正确，进入下一关
+        string puzzleId = puzzleCOData.Id;
+        if (CheckCondition(puzzleId, puzzleCOData))// 正确，进入下一关
         {
             CorrectCallback(btn, panelCtrl, puzzleCOData);
         }
     }
     private void CorrectCallback(Button btn, ProjBasePanelCtrl panelCtrl, PuzzleCOData puzzleCOData)
     {
-        string fullValue = puzzleCOData.Id;
-        string fileName = puzzleCOData.RightBehaviors;
+        string puzzleId = puzzleCOData.Id;
+        string behaviors = puzzleCOData.RightBehaviors;
         PuzzleUtil.DisableButtonsOf(panelCtrl, puzzleCOData);
         ShowTipPanel(puzzleCOData.RightTip, puzzleCOData.RightSound);
         if (!puzzleCOData.KeepOpen)
@@ -369,21 +369,21 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
             panelCtrl.Close(false, false);
         }
 
-        Singleton<MonoLizer>.Instance.StartRoutine(ExcuteResponse(btn, panelCtrl, fileName));
-        ProgressData.AddSolvePzl(fullValue);
+        Singleton<MonoLizer>.Instance.StartRoutine(ExecuteResponse(btn, panelCtrl, behaviors));
+        ProgressData.AddSolvePzl(puzzleId);
     }
 
     /// <summary>
     /// - 解谜成功后，返回一个协程IE，在该IE里依次执行配置的动作
     /// </summary>
-    private IEnumerator ExcuteResponse(Button self, ProjBasePanelCtrl panelCtrl, string filename)
+    private IEnumerator ExecuteResponse(Button btn, ProjBasePanelCtrl panelCtrl, string behaviors)
     {
-        string[] serialNums = filename.Split('-');
+        string[] actions = behaviors.Split('-');
         StateFlags.AddFlags(StateFlags.FlagSecond);
-        for (int i = 0; i < serialNums.Length; i++)
+        for (int i = 0; i < actions.Length; i++)
         {
-            string fileName = serialNums[i];
-            yield return Singleton<ButtonActionController>.Instance.RunSingleAction(self, panelCtrl, fileName);
+            string action = actions[i];
+            yield return Singleton<ButtonActionController>.Instance.RunSingleAction(btn, panelCtrl, action);
         }
         StateFlags.Clear(StateFlags.FlagSecond);
     }
@@ -401,57 +401,57 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
         CorrectCallback(null, panelCtrl, puzzleCOData);
     }
 
-    public bool CheckCondition(string value, PuzzleCOData puzzleCOData)
+    public bool CheckCondition(string puzzleId, PuzzleCOData puzzleCOData)
     {
         string puzzleType = puzzleCOData.PzlType;
-        string panelValue = puzzleCOData.Answer;
+        string answer = puzzleCOData.Answer;
         switch (puzzleType)
         {
             case PzlType.ValueCombination:
             case PzlType.RotateValue:
-                return CheckValue(value, panelValue, puzzleCOData.WrongTip, puzzleCOData.WrongSound);
+                return CheckValue(puzzleId, answer, puzzleCOData.WrongTip, puzzleCOData.WrongSound);
             case PzlType.OrderClick:
-                return CheckOrderClick(value, panelValue, puzzleCOData.WrongTip, puzzleCOData.WrongSound);
+                return CheckOrderClick(puzzleId, answer, puzzleCOData.WrongTip, puzzleCOData.WrongSound);
             case PzlType.OrderClickASwitchValue:
-                return CheckOrderClickASwitchValue(value, panelValue, puzzleCOData.WrongTip, puzzleCOData.WrongSound);
+                return CheckOrderClickASwitchValue(puzzleId, answer, puzzleCOData.WrongTip, puzzleCOData.WrongSound);
             case PzlType.SwapValue:
-                return CheckSwapValue(value, panelValue, puzzleCOData.WrongTip, puzzleCOData.WrongSound);
+                return CheckSwapValue(puzzleId, answer, puzzleCOData.WrongTip, puzzleCOData.WrongSound);
             case PzlType.LineConnect:
-                return CheckLineConnect(value, panelValue, puzzleCOData.WrongTip, puzzleCOData.WrongSound);
+                return CheckLineConnect(puzzleId, answer, puzzleCOData.WrongTip, puzzleCOData.WrongSound);
         }
         return false;
     }
 
-    private bool CheckSwapValue(string value, string panelValue, string itemTips, string tipResources)
+    private bool CheckSwapValue(string puzzleId, string answer, string wrongTip, string wrongSound)
     {
-        return CheckValue(value, panelValue, itemTips, tipResources);
+        return CheckValue(puzzleId, answer, wrongTip, wrongSound);
     }
 
-    private bool CheckOrderClick(string value, string panelValue, string itemTips, string tipResources)
+    private bool CheckOrderClick(string puzzleId, string answer, string wrongTip, string wrongSound)
     {
-        if (ClickLog.Length < panelValue.Length) // 避免多余的点击
+        if (ClickLog.Length < answer.Length) // 避免多余的点击
         {
             return false;
         }
-        if (ClickLog != panelValue)
+        if (ClickLog != answer)
         {
             ResetClickLog();
-            ShowTipPanel(itemTips, tipResources);
+            ShowTipPanel(wrongTip, wrongSound);
             return false;
         }
         return true;
     }
 
-    private bool CheckOrderClickASwitchValue(string value, string panelValue, string itemTips, string tipResources)
+    private bool CheckOrderClickASwitchValue(string puzzleId, string answer, string wrongTip, string wrongSound)
     {
-        if (ClickLog.Length < panelValue.Length) // 避免多余的点击
+        if (ClickLog.Length < answer.Length) // 避免多余的点击
         {
             return false;
         }
-        if (ClickLog != panelValue)
+        if (ClickLog != answer)
         {
-            RestoreState(value);
-            ShowTipPanel(itemTips, tipResources);
+            RestoreState(puzzleId);
+            ShowTipPanel(wrongTip, wrongSound);
             return false;
         }
         return true;
@@ -460,16 +460,16 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
     /// <summary>
     /// 检查两个连线物体
     /// </summary>
-    private bool CheckLineConnect(string value, string panelValue, string itemTips, string tipResources)
+    private bool CheckLineConnect(string puzzleId, string answer, string wrongTip, string wrongSound)
     {
-        if (ClickLog.Length < panelValue.Length) // 避免多余的点击
+        if (ClickLog.Length < answer.Length) // 避免多余的点击
         {
             return false;
         }
-        if (ClickLog != panelValue)
+        if (ClickLog != answer)
         {
             ResetAll();
-            ShowTipPanel(itemTips, tipResources);
+            ShowTipPanel(wrongTip, wrongSound);
             return false;
         }
         return true;
@@ -478,11 +478,11 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
     /// <summary>
     /// - 重置顺序记录器中的按钮
     /// </summary>
-    public void RestoreState(string panelValue)
+    public void RestoreState(string puzzleId)
     {
         ResetClickLog();
         List<PuzzleBtnCOData> puzzleBtnCOAry;
-        Singleton<ConfigCache>.Instance.GetPuzzleButtonsByGroup(panelValue, out puzzleBtnCOAry);
+        Singleton<ConfigCache>.Instance.GetPuzzleButtonsByGroup(puzzleId, out puzzleBtnCOAry);
         foreach (var item in puzzleBtnCOAry)
         {
             var puzzleBtnName = item.PanelName + "_" + item.BtnName;
@@ -518,28 +518,28 @@ public partial class PuzzleCtrl : Singleton<PuzzleCtrl>
     /// <summary>
     /// 检查数字是否正确
     /// </summary>
-    private bool CheckValue(string value, string panelValue, string itemTips, string tipResources)
+    private bool CheckValue(string puzzleId, string answer, string wrongTip, string wrongSound)
     {
-        List<PuzzleBtnCOData> puzzleBtnDataAry_forSwitch;
-        Singleton<ConfigCache>.Instance.GetPuzzleButtonsByGroup(value, out puzzleBtnDataAry_forSwitch);
-        foreach (var puzzleBtnData in puzzleBtnDataAry_forSwitch)
+        List<PuzzleBtnCOData> btnDatas;
+        Singleton<ConfigCache>.Instance.GetPuzzleButtonsByGroup(puzzleId, out btnDatas);
+        foreach (var puzzleBtnData in btnDatas)
         {
             var btnName = puzzleBtnData.PanelName + "_" + puzzleBtnData.BtnName;
             int puzzleCurrValue = GetBtnValue(btnName, puzzleBtnData.InitValue);
             int puzzleCorrectValue = puzzleBtnData.RightValue;
             if (puzzleCurrValue != puzzleCorrectValue)
             {
-                ShowTipPanel(itemTips, tipResources);
+                ShowTipPanel(wrongTip, wrongSound);
                 return false;
             }
         }
         return true;
     }
 
-    private void ShowTipPanel(string itemTips, string tipResources)
+    private void ShowTipPanel(string tip, string sound)
     {
-        Singleton<PanelManager>.Instance.GetPanel<TipPanelCtrl>(UILayer.Message).ShowTip(itemTips);
-        Singleton<AudioManager>.Instance.PlaySe(tipResources);
+        Singleton<PanelManager>.Instance.GetPanel<TipPanelCtrl>(UILayer.Message).ShowTip(tip);
+        Singleton<AudioManager>.Instance.PlaySe(sound);
     }
     #endregion
 }

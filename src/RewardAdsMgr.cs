@@ -37,7 +37,7 @@ public class RewardAdsMgr : BaseAdsMgr<RewardAdsMgr>
     /// <summary>
     /// 开始激励视频广告
     /// </summary>
-    public void ShowRewardAd(ProjBasePanelCtrl proj_BasePanel)
+    public void ShowRewardAd(ProjBasePanelCtrl panel)
     {
         // Clicks before a video is loaded, or after the last one closed, do nothing.
         if (mRewardVideoAd == null)
@@ -45,7 +45,7 @@ public class RewardAdsMgr : BaseAdsMgr<RewardAdsMgr>
             return;
         }
         // A null panel means the click came from the shared popup ad button.
-        curPanel = proj_BasePanel;
+        curPanel = panel;
 
         mRewardVideoAd.ShowRewardVideoAd();
     }

@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class SingletonMono<T> : MonoBehaviour where T : MonoBehaviour {
     private static T _instance = null;
-    protected static bool isGolbal = true;
+    protected static bool isGlobal = true;
     protected bool isInit = false;
 
     public static T Instance {
@@ -29,7 +29,7 @@ public class SingletonMono<T> : MonoBehaviour where T : MonoBehaviour {
                     _instance = go.AddComponent<T>();
                     go.name = "(singleton) " + typeof(T);
                     // Only a global singleton created in play mode is kept across scene loads.
-                    if (isGolbal && Application.isPlaying) {
+                    if (isGlobal && Application.isPlaying) {
                         DontDestroyOnLoad(go);
                     }
                 }

@@ -5,28 +5,28 @@ using UnityEngine;
 /// </summary>
 public class WindowManager : Singleton<WindowManager> {
     /// <summary>存放当前窗口的数据脚本</summary>
-    private List<WindowBase> messageCtrlList = new List<WindowBase>();
+    private List<WindowBase> windows = new List<WindowBase>();
 
     public T CreateWindow<T>() where T : WindowBase, new() {
-        T tempMsgCtrl = new T();
-        messageCtrlList.Add(tempMsgCtrl);
+        T window = new T();
+        windows.Add(window);
 
-        return tempMsgCtrl;
+        return window;
     }
 
     /// <summary>
     /// Closes the window and stops tracking it. A window not in the list is still closed.
     /// </summary>
-    public void Close(WindowBase msg) {
-        msg.Close();
-        messageCtrlList.Remove(msg);
+    public void Close(WindowBase window) {
+        window.Close();
+        windows.Remove(window);
     }
 
     public void CloseAll() {
         // Every window is closed before the list is emptied in one step.
-        foreach (var item in messageCtrlList) {
+        foreach (var item in windows) {
             item.Close();
         }
-        messageCtrlList.Clear();
+        windows.Clear();
     }
 }
