@@ -1,4 +1,4 @@
-// Issue #4: each component and helper does its job on the engine stand-in, used as a scene or a
+// Each component and helper does its job on the engine stand-in, used as a scene or a
 // caller uses it. The scene is shared with other test classes, so each test finds its own objects
 // and destroys them when it ends.
 using System;

@@ -11,9 +11,10 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The jobs of issue 3, played as a person plays them: each in its own player process over its own
-/// save folder, commands on standard input, what is seen on standard output. Jobs 15 and 17 (and the
-/// rules that need the live objects) run through the classes in this process.
+/// The game's jobs, played as a person plays them: each in its own player process over its own save
+/// folder, commands on standard input, what is seen on standard output. Quitting and the panel calls
+/// that no tap reaches (and the rules that need the live objects) run through the classes in this
+/// process.
 /// </summary>
 public class PlayerJobsTests
 {
@@ -66,7 +67,7 @@ public class PlayerJobsTests
     // ---------- the jobs, through the player ----------
 
     [Fact]
-    public void Job01_Launch_OpensTheLobbyWithItsMusic_AndTheSplashStartsItAgain()
+    public void Launch_OpensTheLobbyWithItsMusic_AndTheSplashStartsItAgain()
     {
         string[] s = Play(NewSave(), "wait 5", "show");
         // The interstitial shows at launch and again when the splash ad times out and reruns the start.
@@ -77,7 +78,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job02_TheSoundButtons_MuteAndRestoreTheMusic()
+    public void TheSoundButtons_MuteAndRestoreTheMusic()
     {
         string[] s = Play(NewSave(), "wait 5", "click EnterPanel/btnSoundOn", "show", "click EnterPanel/btnSoundOff", "show");
         Assert.Contains("button btnSoundOff", s[0]);
@@ -88,7 +89,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job03_StartWithNoSave_OpensTheFirstStageWithNavBarPlotAndItems()
+    public void StartWithNoSave_OpensTheFirstStageWithNavBarPlotAndItems()
     {
         string[] s = Play(NewSave(), Start, "show", "wait 4.5", "show");
         Assert.Equal("Stage01", Stages(s[0]));
@@ -100,7 +101,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job04_StartOverASavedStage_AsksFirst_CancelKeeps_ConfirmWipes()
+    public void StartOverASavedStage_AsksFirst_CancelKeeps_ConfirmWipes()
     {
         string save = NewSave();
         Play(save, Start, "click Stage01/drawer");
@@ -119,7 +120,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job05_ContinueAfterARestart_BringsBackStageItemsObjectsAndPuzzles()
+    public void ContinueAfterARestart_BringsBackStageItemsObjectsAndPuzzles()
     {
         string save = NewSave();
         Play(save, Start, "click Stage01/drawer", "click Stage01/vase", "click Stage01/lamp", "click NavPanel/btnGotoPre",
@@ -139,7 +140,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job06_TheNavBarMovesBetweenStages_AndLeavingAStageResetsItsObjects()
+    public void TheNavBarMovesBetweenStages_AndLeavingAStageResetsItsObjects()
     {
         string[] s = Play(NewSave(), Start, "click NavPanel/btnGotoNext", "wait 1.1", "show",
             "click Stage11/box", "click Stage11/box", "show",
@@ -153,7 +154,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job07_ObjectsRunTheEventsOfTheirState_AndTheChangesAreSaved()
+    public void ObjectsRunTheEventsOfTheirState_AndTheChangesAreSaved()
     {
         string save = NewSave();
         string[] s = Play(save, Start, "wait 2",
@@ -187,7 +188,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job08_AnItemGoesIntoTheBar_ATapSelectsIt_TheNextShowsItsDetails()
+    public void AnItemGoesIntoTheBar_ATapSelectsIt_TheNextShowsItsDetails()
     {
         string[] s = Play(NewSave(), Start, "click Stage01/drawer", "click ItemPanel/key", "show",
             "click ItemPanel/key", "show", "click ItemInfoPanel/btnAds", "show",
@@ -203,7 +204,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job09_UsingAnItem_RightWrongOrNone_AndTheFailBlock()
+    public void UsingAnItem_RightWrongOrNone_AndTheFailBlock()
     {
         string[] s = Play(NewSave(), Start, "click Stage01/door", "show",
             "click Stage01/drawer", "click Stage01/vase", "click ItemPanel/coin", "click Stage01/door", "show",
@@ -228,7 +229,7 @@ public class PlayerJobsTests
     [InlineData("p202", "Puzzle218/board/l2 Puzzle218/board/l1", "Puzzle218/board/l1 Puzzle218/board/l2", "!line",
         "line board: (-100, 0, 0) (100, 0, 0)")]
     [InlineData("p203", "Puzzle221/w1 Puzzle221/w2", "Puzzle221/w2 Puzzle221/w1", "image w1: off\n  button w2\n  image w2: off", "!Puzzle221")]
-    public void Job10_EachPuzzleType_TellsWrongFromRight(string opener, string wrong, string right, string afterWrong, string afterRight)
+    public void EachPuzzleType_TellsWrongFromRight(string opener, string wrong, string right, string afterWrong, string afterRight)
     {
         string save = NewSave(), panel = right.Split('/')[0];
         string[] s = Play(save, new[] { Start, "click NavPanel/btnGotoPre", "click Stage12/" + opener }
@@ -249,7 +250,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job11_ThePlotTypesItself_ATapCompletesOrGoesOn_TheEndingGoesBackToTheLobby()
+    public void ThePlotTypesItself_ATapCompletesOrGoesOn_TheEndingGoesBackToTheLobby()
     {
         string[] s = Play(NewSave(), Start, "show", "click MessagePanel/", "show", "click MessagePanel/", "wait 1", "show",
             "click MessagePanel/", "show", "click DevOnly/btnGotoEnd", "wait 1", "show", "click MessagePanel/", "wait 1.1", "show",
@@ -270,7 +271,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job12_ATipClosesByItselfAfterTwoSeconds()
+    public void ATipClosesByItselfAfterTwoSeconds()
     {
         string[] s = Play(NewSave(), Start, "click Stage01/drawer", "wait 1.8", "show", "wait 0.3", "show");
         Assert.Contains("[TipPanel]", s[0]);
@@ -278,7 +279,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job13_APopupWithAClue_ShowsItAfterTheRewardAd_AndCloses()
+    public void APopupWithAClue_ShowsItAfterTheRewardAd_AndCloses()
     {
         string[] s = Play(NewSave(), Start, "click Stage01/vase", "click NavPanel/btnGotoNext", "click ItemPanel/coin",
             "click Stage11/safe", "show", "click Item013/ads(Clone)/btnAds", "show", "click Item013/btnClose", "show",
@@ -295,7 +296,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job14_TheDeveloperPanel_AddsATypedItem_AndPlaysTheEnding()
+    public void TheDeveloperPanel_AddsATypedItem_AndPlaysTheEnding()
     {
         string[] s = Play(NewSave(), Start, "wait 2", "type DevOnly/InputField  coin ", "show", "click DevOnly/btnGotoEnd", "wait 1", "show");
         Assert.Contains("button coin\n  image coin/icon: coin", Panel(s[0], "ItemPanel"));
@@ -303,7 +304,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job16_AnEffectObject_LocksTheButtonsWhileItPlays_ThenIsSavedAsRemoved()
+    public void AnEffectObject_LocksTheButtonsWhileItPlays_ThenIsSavedAsRemoved()
     {
         string save = NewSave();
         string[] s = Play(save, Start, "click NavPanel/btnGotoPre", "wait 1.1", "click Stage12/chest", "show", "wait 1.2", "show");
@@ -315,7 +316,7 @@ public class PlayerJobsTests
         Assert.Contains("\"sparkle\": \"1\"", Saved(save));
     }
 
-    // ---------- jobs 15 and 17, through the classes in this process ----------
+    // ---------- quitting and the untapped panel calls, through the classes in this process ----------
 
     /// <summary>The player's scene, built once in this process (again if another test's scene load took it).</summary>
     static void Scene()
@@ -330,7 +331,7 @@ public class PlayerJobsTests
     static void Frame() => PlayerLoop.Step(0.05f);
 
     [Fact]
-    public void Job15_QuittingWithSavingOff_WipesTheProgress_AndWithSavingOnKeepsIt()
+    public void QuittingWithSavingOff_WipesTheProgress_AndWithSavingOnKeepsIt()
     {
         Scene();
         MethodInfo quit = typeof(Main).GetMethod("OnApplicationQuit", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -347,7 +348,7 @@ public class PlayerJobsTests
     }
 
     [Fact]
-    public void Job17_ThePanelCallsThatNoTapReaches()
+    public void ThePanelCallsThatNoTapReaches()
     {
         Scene();
         ButtonActionController.Instance.LoadStateTable(true); // as the game's start does
