@@ -51,7 +51,7 @@ public class AudioManager : Singleton<AudioManager>
     /// Silences BGM by setting its volume to 0 while playback goes on. Unmuting restores the volume
     /// from Init.
     /// </summary>
-    public void SetPaused(bool mute)
+    public void SetMuted(bool mute)
     {
         if (mute)
         {

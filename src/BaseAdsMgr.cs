@@ -13,7 +13,7 @@ public class BaseAdsMgr<T> : SingletonMono<T> where T : MonoBehaviour
 
     protected ExpressAd mExpressInterstitialAd;
 
-    protected ExpressAd mIntersititialAd;
+    protected ExpressAd mInterstitialAd;
 
     /// <summary>
     /// The AdNative is created once and reused, but the permission request runs on every read of

@@ -46,12 +46,12 @@ public class BasePopupPanelCtrl : ProjBasePanelCtrl
     }
 
     //已显示线索的界面名
-    private static HashSet<string> btnIds = new HashSet<string>();
+    private static HashSet<string> shownCluePanels = new HashSet<string>();
     //广告按钮容器Prefab,广告按钮,线索文本,当前界面名
     private static GameObject go_btnRewardAds;
     private static Button btnRewardAds;
     private static Text txtClue;
-    private static string rspName;
+    private static string cluePanelName;
 
     override public void Open(bool isFade = true)
     {
@@ -102,10 +102,10 @@ public class BasePopupPanelCtrl : ProjBasePanelCtrl
 
         // Remembered so MarkClueShown, called later from the ad callback, credits the popup that
         // was open when the ad began.
-        rspName = gameObject.name;
+        cluePanelName = gameObject.name;
         // Once a popup's clue is unlocked, the text shows directly on later opens and the ad
         // button stays hidden.
-        if (btnIds.Contains(gameObject.name))
+        if (shownCluePanels.Contains(gameObject.name))
         {
             btnRewardAds.gameObject.SetActive(false);
             txtClue.gameObject.SetActive(true);
@@ -125,7 +125,7 @@ public class BasePopupPanelCtrl : ProjBasePanelCtrl
         btnRewardAds.gameObject.SetActive(false);
         txtClue.gameObject.SetActive(true);
         // HashSet ignores duplicates, so a repeat reward for the same popup changes nothing.
-        btnIds.Add(rspName);
+        shownCluePanels.Add(cluePanelName);
     }
 }
 

@@ -7,9 +7,9 @@ using DG.Tweening;
 
 public class ButtonActionController : Singleton<ButtonActionController>
 {
-    public void LoadStateTable(bool isZh)
+    public void LoadStateTable(bool isContinue)
     {
-        panelBtnStates = ProgressData.GetBtnStates(isZh);
+        panelBtnStates = ProgressData.GetBtnStates(isContinue);
     }
 
 

@@ -40,7 +40,7 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 		btnSoundOn.gameObject.SetActive(true);
 		btnSoundOff.gameObject.SetActive(false);
 		
-		Singleton<AudioManager>.Instance.SetPaused(false);
+		Singleton<AudioManager>.Instance.SetMuted(false);
 	}
 
 	private void SetSoundOff()
@@ -48,7 +48,7 @@ public class EnterPanelCtrl: ProjBasePanelCtrl
 		btnSoundOn.gameObject.SetActive(false);
 		btnSoundOff.gameObject.SetActive(true);
 		
-		Singleton<AudioManager>.Instance.SetPaused(true);
+		Singleton<AudioManager>.Instance.SetMuted(true);
 	}
 		
 	/// <summary>

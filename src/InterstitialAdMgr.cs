@@ -35,9 +35,9 @@ public class InterstitialAdMgr : BaseAdsMgr<InterstitialAdMgr>
 
     public void DisposeAds()
     {
-        if (mIntersititialAd != null)
+        if (mInterstitialAd != null)
         {
-            mIntersititialAd = null;
+            mInterstitialAd = null;
         }
 
         if (mExpressInterstitialAd != null)

@@ -13,14 +13,14 @@ public class ActionBase { }
 
 #region 原创事件系统控制方式一：GameAction管理 (普通版)
 
-public class GameAction<t> : ActionBase
+public class GameAction<T> : ActionBase
 {
-    public UnityAction<t> actions;
+    public UnityAction<T> actions;
     /// <summary>
     /// Combining with the still-null field just yields the given action, so one instance holds one
     /// callback.
     /// </summary>
-    public GameAction(UnityAction<t> action) { actions = (UnityAction<t>)System.Delegate.Combine(actions, action); }
+    public GameAction(UnityAction<T> action) { actions = (UnityAction<T>)System.Delegate.Combine(actions, action); }
 }
 
 #endregion
