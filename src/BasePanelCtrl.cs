@@ -51,14 +51,14 @@ public class BasePanelCtrl : MonoBehaviour {
         // Caches every child by object name before registration, with inactive children included.
         // Children with the same name share one list, so FindComponent returns the first match of
         // the requested type.
-        Get<Transform>(gameObject);
-        Get<InputField>(gameObject);
-        Get<Button>(gameObject);
-        Get<Image>(gameObject);
-        Get<Text>(gameObject);
-        Get<Toggle>(gameObject);
-        Get<Slider>(gameObject);
-        Get<ScrollRect>(gameObject);
+        CacheComponents<Transform>(gameObject);
+        CacheComponents<InputField>(gameObject);
+        CacheComponents<Button>(gameObject);
+        CacheComponents<Image>(gameObject);
+        CacheComponents<Text>(gameObject);
+        CacheComponents<Toggle>(gameObject);
+        CacheComponents<Slider>(gameObject);
+        CacheComponents<ScrollRect>(gameObject);
 
         //注册该面板
         PanelManager.Instance.RegisterPanel(gameObject);
@@ -104,7 +104,7 @@ public class BasePanelCtrl : MonoBehaviour {
     }
 
     /// <summary>根据传入物体查找子物体的组件信息 并存储在字典数据</summary>
-    private void Get<T>(GameObject go) where T : Component {
+    private void CacheComponents<T>(GameObject go) where T : Component {
         T[] components = go.GetComponentsInChildren<T>(true);
         foreach (var item in components) {
             string goName = item.gameObject.name;
@@ -119,7 +119,7 @@ public class BasePanelCtrl : MonoBehaviour {
     }
 
     /// <summary>根据传入物体查找子物体的组件信息 并在字典中删除组件</summary>
-    private void RemoveComponent<T>(GameObject go) where T : Component {
+    private void RemoveCachedComponents<T>(GameObject go) where T : Component {
         T[] components = go.GetComponentsInChildren<T>(true);
         foreach (var item in components) {
             string goName = item.gameObject.name;
@@ -264,7 +264,7 @@ public class BasePanelCtrl : MonoBehaviour {
         tempObj.transform.localScale = Vector3.one;
         // Only the Transforms of a new child are cached, so FindComponent<Button> and other types
         // will not find components added this way.
-        Get<Transform>(tempObj);
+        CacheComponents<Transform>(tempObj);
 
         return tempObj;
     }
@@ -273,7 +273,7 @@ public class BasePanelCtrl : MonoBehaviour {
     public virtual void DestroyChild(GameObject go) {
         // Drops the child's cached Transforms before destroying it so lookups do not return
         // destroyed objects.
-        RemoveComponent<Transform>(go);
+        RemoveCachedComponents<Transform>(go);
         GameObject.Destroy(go);
     }
 

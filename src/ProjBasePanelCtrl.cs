@@ -52,7 +52,7 @@ public class ProjBasePanelCtrl : BasePanelCtrl
 
     virtual public void Start()
     {
-        PreLocation();
+        InitNavigation();
         PreInitTransforms();
     }
     /// <summary>
@@ -73,7 +73,7 @@ public class ProjBasePanelCtrl : BasePanelCtrl
     /// <summary>
     /// 设置前一个、后一个及父级导航界面
     /// </summary>
-    private void PreLocation()
+    private void InitNavigation()
     {
         // Navigation links are resolved only once, even if Start runs again.
         if (navigationReady)
